@@ -1,0 +1,15 @@
+/// <summary>
+/// Start only defers to the base class; the type exists so MusicGame can cast to it for
+/// MakeOkSound.
+/// </summary>
+public class SoundManager6 : SoundManager
+{
+	public SoundManager6()
+	{
+	}
+
+	public override void Start()
+	{
+		base.Start();
+	}
+}
