@@ -72,7 +72,7 @@ public class Worm : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
 
-        ((Singleton<SceneManager>.Instance.GetSoundManager() as SoundManager5).MakeWindowSound());
+        (Singleton<SceneManager>.Instance.GetSoundManager() as SoundManager5).MakeWindowSound();
         this.door.SetActive(false);
         yield return new WaitForSeconds(2.5f);
 

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The touch area of a mini-game, in world units.
+/// </summary>
+public class RectFeature : MonoBehaviour
+{
+	public Rect rect;
+}
