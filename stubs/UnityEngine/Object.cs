@@ -135,7 +135,7 @@ namespace UnityEngine
 				Component clone = (Component)Activator.CreateInstance(c.GetType(), true);
 				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsNotSerialized && (f.IsPublic || t.Assembly == typeof(Object).Assembly))
+						if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || t.Assembly == typeof(Object).Assembly))
 							f.SetValue(clone, f.GetValue(c));
 				clone.gameObject = copy;
 				copy.components.Add(clone);
