@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -101,97 +103,35 @@ public abstract class SceneTest
 	/// <summary>The stages' scenes: the objects that each stage handler and its cut scene name.</summary>
 	protected static void BuildStage(string name)
 	{
-		switch (name)
+		if (!name.StartsWith("Stage"))
 		{
-		case "Stage5":
-		{
-			SceneManager sceneManager = global::Scene.Stage("stage5", typeof(SoundManager5));
-			GameObject scripts = Make("Scripts", null, typeof(FinalCutScene5), typeof(Stage5ButtonHandlers));
-			FinalCutScene5 cutScene = scripts.GetComponent<FinalCutScene5>();
-			cutScene.snakeShort = Make("snake short");
-			cutScene.snakeLong = Make("snake long");
-			cutScene.standingGirl = Make("standing girl");
-			Sprite("11_gazeta", null, 1, 1, typeof(ClickController));
-			Sprite("resepshen-rakushka", null, 2, 1, typeof(ClickController));
-			sceneManager.cache1 = Make("cache1");
-			sceneManager.cache2 = Make("cache2");
-			break;
+			return;
 		}
-		case "Stage6":
+		int stage = name[5] - '5';
+		Type[] sounds = { typeof(SoundManager5), typeof(SoundManager6), typeof(SoundManager7), typeof(SoundManager8), typeof(SoundManager9) };
+		Type[] handlers = { typeof(Stage5ButtonHandlers), typeof(StageButtonHandlers6), typeof(Stage7ButtonHandlers), typeof(Stage8ButtonHandlers), typeof(Stage9ButtonHandlers) };
+		Type[] cutScenes = { typeof(FinalCutScene5), typeof(FinalCutScene6), typeof(FinalCutScene7), typeof(FinalCutSceneStage8), typeof(FinishAnimation) };
+		string[][] cacheOpeners = { new[] { "11_gazeta", "resepshen-rakushka" }, new[] { "okno-otkrytoe" }, new[] { "grib_domik", "ulitka_dom" }, new[] { "grusha", "lodka_pered" }, new[] { "chest clicker", "rusalka_entry" } };
+
+		SceneManager sceneManager = global::Scene.Stage(name.ToLower(), sounds[stage]);
+		Component cutScene = Make("Scripts", null, cutScenes[stage], handlers[stage]).GetComponent(cutScenes[stage]);
+		foreach (FieldInfo field in cutScenes[stage].GetFields().Where(f => f.FieldType == typeof(GameObject)))
 		{
-			SceneManager sceneManager = global::Scene.Stage("stage6", typeof(SoundManager6));
-			GameObject scripts = Make("Scripts", null, typeof(FinalCutScene6), typeof(StageButtonHandlers6));
-			FinalCutScene6 cutScene = scripts.GetComponent<FinalCutScene6>();
-			cutScene.openedWindow = Make("opened window");
-			cutScene.GirlStanding = Make("girl standing");
-			cutScene.dogStanding = Make("dog standing");
-			cutScene.girlWalking = Make("girl walking");
-			cutScene.dogWalking = Make("dog walking");
-			GameObject stage = Make("_Stage");
+			field.SetValue(cutScene, Make(field.Name, null, typeof(SpriteController)));
+		}
+		for (int i = 0; i < cacheOpeners[stage].Length; i++)
+		{
+			Sprite(cacheOpeners[stage][i], null, 1 + i, 1, stage == 1 ? typeof(ButtonController) : typeof(ClickController));
+			GameObject cache = Make("cache" + (i + 1));
+			cache.SetActive(false);
+			typeof(SceneManager).GetField("cache" + (i + 1)).SetValue(sceneManager, cache);
+		}
+		if (stage == 1)
+		{
+			GameObject manikins = Make("_Stage");
 			foreach (string manikin in new[] { "manikin with bell", "manikin with contrabass", "manikin with drum", "manikin with piano", "manikin with violin", "manikin with violin 2", "sobachka" })
 			{
-				Make(manikin, stage.transform, typeof(Animator));
-			}
-			Sprite("okno-otkrytoe", null, 1, 1, typeof(ButtonController));
-			sceneManager.cache1 = Make("cache1");
-			break;
-		}
-		case "Stage7":
-		{
-			SceneManager sceneManager = global::Scene.Stage("stage7", typeof(SoundManager7));
-			GameObject scripts = Make("Scripts", null, typeof(FinalCutScene7), typeof(Stage7ButtonHandlers));
-			FinalCutScene7 cutScene = scripts.GetComponent<FinalCutScene7>();
-			cutScene.jukGoOut = Make("juk go out");
-			cutScene.dog = Make("dog");
-			cutScene.girl = Make("girl");
-			Sprite("grib_domik", null, 1, 1, typeof(ClickController));
-			Sprite("ulitka_dom", null, 2, 1, typeof(ClickController));
-			sceneManager.cache1 = Make("cache1");
-			sceneManager.cache2 = Make("cache2");
-			break;
-		}
-		case "Stage8":
-		{
-			SceneManager sceneManager = global::Scene.Stage("stage8", typeof(SoundManager8));
-			GameObject scripts = Make("Scripts", null, typeof(FinalCutSceneStage8), typeof(Stage8ButtonHandlers));
-			FinalCutSceneStage8 cutScene = scripts.GetComponent<FinalCutSceneStage8>();
-			cutScene.girl = Make("girl");
-			cutScene.dog = Make("dog");
-			cutScene.girlWithSkaf = Make("girl with skaf");
-			cutScene.dogWithSkaf = Make("dog with skaf");
-			cutScene.girlWalkingWithSkaf = Make("girl walking with skaf");
-			Sprite("grusha", null, 1, 1, typeof(ClickController));
-			Sprite("lodka_pered", null, 2, 1, typeof(ClickController));
-			sceneManager.cache1 = Make("cache1");
-			sceneManager.cache2 = Make("cache2");
-			break;
-		}
-		case "Stage9":
-		{
-			SceneManager sceneManager = global::Scene.Stage("stage9", typeof(SoundManager9));
-			GameObject scripts = Make("Scripts", null, typeof(FinishAnimation), typeof(Stage9ButtonHandlers));
-			FinishAnimation finish = scripts.GetComponent<FinishAnimation>();
-			finish.kucha = Make("kucha");
-			finish.airship = Make("airship");
-			finish.screen10 = Make("screen10");
-			finish.fade = Sprite("fade", null, 5, 4, typeof(SpriteController));
-			finish.fade.SetActive(false);
-			finish.girl = Make("girl");
-			finish.boy = Make("boy");
-			finish.dog = Make("dog");
-			Sprite("chest clicker", null, 1, 1, typeof(ClickController));
-			Sprite("rusalka_entry", null, 2, 1, typeof(ClickController));
-			sceneManager.cache1 = Make("cache1");
-			sceneManager.cache2 = Make("cache2");
-			break;
-		}
-		}
-		foreach (string cache in new[] { "cache1", "cache2" })
-		{
-			GameObject window = GameObject.Find(cache);
-			if (window != null)
-			{
-				window.SetActive(false);
+				Make(manikin, manikins.transform, typeof(Animator));
 			}
 		}
 	}

@@ -180,8 +180,8 @@ public class StageTests : SceneTest
 	}
 
 	[Theory]
-	[InlineData("Stage5", GameStatesManager.States.Stage5_PetalsCollection, "okoshko_lepestok", GameStatesManager.States.Stage6_Notes, "okoshko_camomile", "okoshko_zmeika", "standing girl")]
-	[InlineData("Stage6", GameStatesManager.States.Stage6_Notes, "okoshko_notes", GameStatesManager.States.Stage7_DropsCollection, "okoshko_music", "okoshko_puzzle", "girl standing")]
+	[InlineData("Stage5", GameStatesManager.States.Stage5_PetalsCollection, "okoshko_lepestok", GameStatesManager.States.Stage6_Notes, "okoshko_camomile", "okoshko_zmeika", "standingGirl")]
+	[InlineData("Stage6", GameStatesManager.States.Stage6_Notes, "okoshko_notes", GameStatesManager.States.Stage7_DropsCollection, "okoshko_music", "okoshko_puzzle", "GirlStanding")]
 	[InlineData("Stage7", GameStatesManager.States.Stage7_DropsCollection, "okoshko_drops", GameStatesManager.States.Stage8_CheeseCollection, "okoshko_web_water", "okoshko_bugs_vs_snails", "girl")]
 	[InlineData("Stage8", GameStatesManager.States.Stage8_CheeseCollection, "okoshko_syr", GameStatesManager.States.Stage9_WormsCollection, "okoshko_lisa", "okoshko_tri", "girl")]
 	[InlineData("Stage9", GameStatesManager.States.Stage9_WormsCollection, "okoshko_chervyaki", GameStatesManager.States.Stage9_FinalCutScene, "okoshko_sunduk", "okoshko_apparat", "girl")]

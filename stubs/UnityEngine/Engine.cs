@@ -45,7 +45,6 @@ namespace UnityEngine
 			frame++;
 			time += deltaTime;
 			Time.deltaTime = deltaTime;
-			Time.time = (float)time;
 			Physics2D.Step(deltaTime);
 			List<MonoBehaviour> scripts;
 			while ((scripts = ActiveComponents(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(s => s.enabled && !s.started).ToList()).Count > 0)
@@ -67,9 +66,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Run(float seconds, float deltaTime = 1 / 60f)
+		public static void Run(float seconds)
 		{
-			for (double end = time + seconds - 1e-6; time < end; ) Frame(deltaTime);
+			for (double end = time + seconds - 1e-6; time < end; ) Frame();
 		}
 
 		/// <summary>Ends every object, the kept ones too, and starts the clock again.</summary>
@@ -81,7 +80,6 @@ namespace UnityEngine
 			pendingLevel = null;
 			frame = 0;
 			time = 0;
-			Time.time = 0;
 			Input.held = Input.down = Input.up = false;
 			Application.loadedLevelName = "";
 			Screen.SetResolution(1024, 768, false);
@@ -179,7 +177,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
 	}
 
 	public static class Input

@@ -36,16 +36,14 @@ namespace UnityEngine
 			go.transform.root.gameObject.kept = true;
 		}
 
+		/// <summary>A copy of a loaded prefab, in the scene.</summary>
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			GameObject copy = GameObject.Clone(source, null);
-			copy.name = source.name + "(Clone)";
+			GameObject copy = GameObject.Clone((GameObject)original, null);
+			copy.name = original.name + "(Clone)";
 			copy.AddToScene();
-			return original is Component c ? copy.GetComponent(c.GetType()) : copy;
+			return copy;
 		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
@@ -61,8 +59,6 @@ namespace UnityEngine
 		internal bool inScene;
 		internal bool kept;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		internal GameObject(string name, bool inScene)
@@ -73,7 +69,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -156,17 +151,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		private bool isEnabled = true;
-		public bool enabled
-		{
-			get { return isEnabled; }
-			set
-			{
-				bool was = isEnabled;
-				isEnabled = value;
-				if (value && !was && this is MonoBehaviour m && m.awoken && gameObject.activeInHierarchy) Engine.Call(m, "OnEnable", null);
-			}
-		}
+		public bool enabled = true;
 	}
 
 	public class MonoBehaviour : Behaviour

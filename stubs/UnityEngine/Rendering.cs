@@ -30,7 +30,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0; }
 	}
 
 	public class SpriteRenderer : Behaviour
@@ -109,7 +108,7 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1024;
 		public static int height { get; private set; } = 768;
-		public static bool fullScreen { get; set; }
+		public static bool fullScreen { get; private set; }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
