@@ -6,8 +6,8 @@ namespace UnityEngine
 {
 	public class Texture2D : Object
 	{
-		public int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public int height;
+		public Texture2D(int width, int height) { this.height = height; }
 	}
 
 	/// <summary>A blank sprite: its size and pivot, in pixels.</summary>
