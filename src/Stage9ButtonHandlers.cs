@@ -81,10 +81,6 @@ public class Stage9ButtonHandlers : ButtonHandlers {
                 Singleton<SceneManager>.Instance.ShowMiniGame(Singleton<SceneManager>.Instance.cache2);
             }
         });
-        if (Singleton<GameStatesManager>.Instance.currentState == GameStatesManager.States.Stage9_FinalCutScene)
-        {
-            this.GetComponent<FinalCutScene7>().PlayCutScene();
-        }
         // Runs last so hint usage is checked after every hinted item above has been registered.
         Singleton<GameStatesManager>.Instance.CheckHintsUsage();
     }

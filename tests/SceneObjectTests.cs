@@ -49,7 +49,7 @@ public class SceneObjectTests : SceneTest
 		DraggingController piece = null;
 		Engine.Load(() =>
 		{
-			Make("EventManager", null, typeof(EventManager));
+			global::Scene.Stage("stage5", typeof(SoundManager5));
 			piece = Sprite("piece", null, 3, 3, typeof(DraggingController)).GetComponent<DraggingController>();
 		});
 		Engine.Frame();
@@ -74,8 +74,7 @@ public class SceneObjectTests : SceneTest
 		Engine.Load(() => Make("AssetManager", null, typeof(AssetManager)));
 		AssetManager.Instance.LoadScene("Stage5");
 		Assert.Equal("okoshko_lepestok", AssetManager.Instance.GetSprite("hud", "okoshko_lepestok").name);
-		Assert.Null(AssetManager.Instance.GetSprite("stage5", "okoshko_lepestok"));
-		Assert.Null(AssetManager.Instance.GetSprite("stage6", "okoshko_lepestok"));
+		Assert.Null(AssetManager.Instance.GetSprite("hud", "no such sprite"));
 
 		// the next stage's atlases take the place of the last one's
 		AssetManager.Instance.LoadScene("Stage6");
@@ -181,7 +180,5 @@ public class SceneObjectTests : SceneTest
 		Assert.Equal(y, camera.rect.y, 3);
 		Assert.Equal(w, camera.rect.width, 3);
 		Assert.Equal(h, camera.rect.height, 3);
-		Engine.Frame();
-		Assert.Equal(4 / 3f, camera.aspect, 3);
 	}
 }

@@ -9,18 +9,27 @@ using Xunit;
 
 /// <summary>
 /// Each test starts on an empty engine with a new save folder, and builds the objects that its
-/// scene would hold; the stages are built as the engine loads them, by name.
+/// scene would hold; the stages are built as the engine loads them, by name. A test fails if its
+/// frames logged a script exception.
 /// </summary>
-public abstract class SceneTest
+public abstract class SceneTest : IDisposable
 {
+	readonly StringWriter log = new StringWriter();
+
 	protected SceneTest()
 	{
+		Console.SetError(log);
 		Engine.Reset();
 		Engine.BuildLevel = BuildStage;
 		AssetManager.Instance = null;
 		Persistent.SaveActive = true;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
 		UnityEngine.Random.InitState(1);
+	}
+
+	public void Dispose()
+	{
+		Assert.DoesNotContain("\nException: ", "\n" + log);
 	}
 
 	protected static GameStatesManager States { get { return Singleton<GameStatesManager>.Instance; } }

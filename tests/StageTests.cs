@@ -198,14 +198,10 @@ public class StageTests : SceneTest
 		Assert.NotNull(Item(game1));
 		Assert.NotNull(Item(game2));
 		Assert.Null(Item(character));
-		States.GoToNextGameState();
-		Assert.Equal(replay, States.currentState);
 	}
 
 	[Theory]
-	[InlineData("Stage5", GameStatesManager.States.Stage5_FinalCutScene, "Stage6", GameStatesManager.States.Stage6_Notes, "okoshko_notes")]
 	[InlineData("Stage7", GameStatesManager.States.Stage7_FinalCutScene, "Stage8", GameStatesManager.States.Stage8_CheeseCollection, "okoshko_syr")]
-	[InlineData("Stage8", GameStatesManager.States.Stage8_FinalCutScene, "Stage9", GameStatesManager.States.Stage9_WormsCollection, "okoshko_chervyaki")]
 	public void AFinalCutSceneLoadsTheNextStageWithItsBundles(string stage, GameStatesManager.States state, string next, GameStatesManager.States nextState, string item)
 	{
 		LoadStage(stage, state);

@@ -1,6 +1,6 @@
 // Stand-in for the HOTween tween library (own code, not the library's): tweens of a named float
-// or Vector3 property or field, or of a position along a path, advanced every frame of the
-// engine by one hidden script.
+// or Vector3 property, or of a position along a path, advanced every frame of the engine by one
+// hidden script.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,10 +51,8 @@ namespace Holoville.HOTween
 			foreach (KeyValuePair<string, object> prop in parms.props)
 			{
 				PropertyInfo property = target.GetType().GetProperty(prop.Key);
-				FieldInfo field = target.GetType().GetField(prop.Key);
-				Func<object> get = () => property != null ? property.GetValue(target) : field.GetValue(target);
-				Action<object> set = v => { if (property != null) property.SetValue(target, v); else field.SetValue(target, v); };
-				object from = get();
+				Action<object> set = v => property.SetValue(target, v);
+				object from = property.GetValue(target);
 				TweenPlugin plugin = prop.Value as TweenPlugin;
 				if (plugin != null) setters.Add(t => plugin.Apply(target, t, set));
 				else if (from is Vector3) { Vector3 a = (Vector3)from, b = (Vector3)prop.Value; setters.Add(t => set(a + (b - a) * t)); }

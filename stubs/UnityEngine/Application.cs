@@ -58,9 +58,7 @@ namespace UnityEngine
 					foreach (JsonProperty p in c.EnumerateObject().Where(p => p.Name != "type"))
 					{
 						var field = type.GetField(p.Name);
-						var property = type.GetProperty(p.Name);
-						if (field != null) field.SetValue(component, Convert(p.Value, field.FieldType));
-						else property.SetValue(component, Convert(p.Value, property.PropertyType));
+						field.SetValue(component, Convert(p.Value, field.FieldType));
 					}
 				}
 			if (e.TryGetProperty("children", out value))

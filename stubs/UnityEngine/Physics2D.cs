@@ -10,18 +10,17 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = new Vector2(1, 1);
-		public Vector2 offset;
 
 		internal bool Holds(Vector2 p)
 		{
-			Vector3 s = transform.lossyScale, c = transform.position + Vector3.Scale(offset, s);
+			Vector3 s = transform.lossyScale, c = transform.position;
 			return Mathf.Abs(p.x - c.x) <= size.x * Mathf.Abs(s.x) / 2 && Mathf.Abs(p.y - c.y) <= size.y * Mathf.Abs(s.y) / 2;
 		}
 
 		internal bool Overlaps(BoxCollider2D other)
 		{
 			Vector3 s = transform.lossyScale, o = other.transform.lossyScale;
-			Vector3 c = transform.position + Vector3.Scale(offset, s), d = other.transform.position + Vector3.Scale(other.offset, o);
+			Vector3 c = transform.position, d = other.transform.position;
 			return Mathf.Abs(c.x - d.x) * 2 <= size.x * Mathf.Abs(s.x) + other.size.x * Mathf.Abs(o.x)
 				&& Mathf.Abs(c.y - d.y) * 2 <= size.y * Mathf.Abs(s.y) + other.size.y * Mathf.Abs(o.y);
 		}
