@@ -105,15 +105,15 @@ public class ProgressTests : SceneTest
 		Assert.Equal(1, ptic.flower1.GetComponent<SpriteController>().Alpha);
 	}
 
-	[Fact]
-	public void TheWormsClickOpensTheFlowerAndTheShellThenTheReceptionistPlays()
+	Worm worm;
+	GameObject head, chel12;
+
+	void LoadWorm(params Vector3[] nodes)
 	{
-		Worm worm = null;
-		GameObject head = null, chel12 = null;
 		LoadStage("Stage5", GameStatesManager.States.Stage5_PearlsCollection, sceneManager =>
 		{
 			head = Make("cherv-golova", null, typeof(DorveLixTween));
-			head.GetComponent<Bezier>().nodes = new List<Vector3> { new Vector3(3, 3), new Vector3(3, 4), new Vector3(4, 4), new Vector3(4, 3) };
+			head.GetComponent<Bezier>().nodes = new List<Vector3>(nodes);
 			head.GetComponent<DorveLixTween>().useDirection = true;
 			worm = Sprite("worm", null, 6, 6, typeof(ClickController), typeof(Worm)).GetComponent<Worm>();
 			worm.door = Make("door");
@@ -126,6 +126,12 @@ public class ProgressTests : SceneTest
 			chel12 = Make("chel_12", worm.faceReceptionist.transform, typeof(Animator), typeof(Chel12));
 			worm.pearl = Make("pearl");
 		});
+	}
+
+	[Fact]
+	public void TheWormsClickOpensTheFlowerAndTheShellThenTheReceptionistPlays()
+	{
+		LoadWorm(new Vector3(3, 3), new Vector3(3, 4), new Vector3(4, 4), new Vector3(4, 3));
 		Vector3 start = head.transform.position;
 		Engine.Run(0.5f);
 		Assert.NotEqual(start, head.transform.position);
@@ -143,5 +149,23 @@ public class ProgressTests : SceneTest
 
 		Click(GameObject.Find("resepshen-rakushka"));
 		Assert.True(Scene.cache2.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void TheWormsIdleSwayGoesBackAndForthBetweenItsFirstTwoPoints(int segments)
+	{
+		Vector3[] nodes = { new Vector3(3, 3), new Vector3(3, 3.5f), new Vector3(3.5f, 3.5f), new Vector3(3.5f, 3), new Vector3(3.5f, 3), new Vector3(3.5f, 2), new Vector3(5, 2), new Vector3(5, 3) };
+		LoadWorm(nodes[..(segments * 4)]);
+		int turns = 0;
+		for (int frame = 0; frame < 20 * 60; frame++)
+		{
+			Engine.Frame();
+			Vector3 next = turns % 2 == 0 ? nodes[3] : nodes[0];
+			if ((head.transform.position - next).magnitude < 0.05f) turns++;
+			Assert.InRange(head.transform.position.x, 2.9f, 3.6f);
+		}
+		Assert.True(turns >= 4);
 	}
 }

@@ -153,8 +153,12 @@ namespace DorveLix
 
 					if(pointIndex != lastPointIndex)
 					{
+						bool wasForward = isForward;
 						OnPoint(pointIndex);
 						lastPointIndex = pointIndex;
+						// A callback that turned the walk round ends this frame's walk where the
+						// object is; the next frame walks back from the current piece.
+						if(isForward != wasForward) return transform.position;
 					}
 				}
 
