@@ -294,19 +294,20 @@ public class FoxAndCheese : MiniGame
         float duration = 0.3f;
 
 		HOTween.To(squards[currentTuple.index1].transform, duration, new TweenParms().Prop("position", squards[currentTuple.index1].transform.position + deltaPos).Ease(EaseType.EaseOutSine));
-		// All tweens share one duration, so the callback on one of them is enough to know the
-		// shift has finished.
-		HOTween.To(squards[currentTuple.index2].transform, duration, new TweenParms().Prop("position", squards[currentTuple.index2].transform.position + deltaPos).Ease(EaseType.EaseOutSine).OnComplete(PrepareNext));
 
 		if (movementDirection == MovementDirection.Vertical)
 		{
 			HOTween.To(squards[currentTuple.index3].transform, duration, new TweenParms().Prop("position", squards[currentTuple.index3].transform.position + deltaPos).Ease(EaseType.EaseOutSine));
 		}
+
+		// All tweens share one duration, so the callback hangs on the last one made: it ends after
+		// the others, and the snap then leaves every piece in its slot.
+		HOTween.To(squards[currentTuple.index2].transform, duration, new TweenParms().Prop("position", squards[currentTuple.index2].transform.position + deltaPos).Ease(EaseType.EaseOutSine).OnComplete(PrepareNext));
     }
 
 	/// <summary>
 	/// Snaps every piece and its copies exactly to the board slots, then re-enables input and
-	/// checks whether the puzzle is solved.
+	/// checks whether the puzzle is solved; a solved puzzle takes no more input.
 	/// </summary>
 	private void PrepareNext()
 	{
@@ -336,8 +337,8 @@ public class FoxAndCheese : MiniGame
 
 		if (solved)
 		{
-			// The winning branch can only run once, because GoToNextGameState moves past the
-			// minigame state and the scene objects are switched off.
+			// The winning branch can only run once, because input stays off from here on.
+			userInteractive = false;
 			GameObject.Find("FoxCamera").SetActive(false);
 			TransformExtensions.ChildWithName(transform, "cheeseWhiteQuad").gameObject.SetActive(false);
 			TransformExtensions.ChildWithName(transform, "center_bg").gameObject.SetActive(true);

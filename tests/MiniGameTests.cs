@@ -170,23 +170,37 @@ public class MiniGameTests : SceneTest
 			return w;
 		});
 
-		int[] board = new int[6];
-		for (int i = 0; i < 6; i++)
+		// the board as the pieces stand, each on its slot
+		Func<int[]> board = () =>
 		{
-			Vector3 offset = squards[i].transform.position - new Vector3(2.905f, 5.525f, 0);
-			board[(int)Math.Round(-offset.y / 1.81f) * 2 + (int)Math.Round(offset.x / 1.81f)] = i + 1;
-		}
-		List<string> moves = Solve(board);
-		Assert.NotEmpty(moves);
-		foreach (string move in moves)
+			int[] pieces = new int[6];
+			for (int i = 0; i < 6; i++)
+			{
+				Vector3 offset = squards[i].transform.position - new Vector3(2.905f, 5.525f, 0);
+				int row = (int)Math.Round(-offset.y / 1.81f), column = (int)Math.Round(offset.x / 1.81f);
+				Assert.True((offset - new Vector3(column * 1.81f, -row * 1.81f, 0)).magnitude < 0.001f && row >= 0 && row < 3 && column >= 0 && column < 2);
+				pieces[row * 2 + column] = i + 1;
+			}
+			return pieces;
+		};
+		Action<Vector2, Vector2> slide = (from, by) =>
+		{
+			Drag(from, from + by);
+			Engine.Run(0.5f);
+			board();
+		};
+		// a slide down takes the column's bottom piece round to the top
+		slide(new Vector2(2.9f, 3.71f), new Vector2(0, -1.2f));
+		foreach (string move in Solve(board()))
 		{
 			int index = move[move.Length - 1] - '0';
-			Vector2 from = move.StartsWith("row") ? new Vector2(2.9f, 1.9f + (2 - index) * 1.81f) : new Vector2(2.9f + index * 1.81f, 1.9f);
-			Drag(from, from + (move.StartsWith("row") ? new Vector2(1.2f, 0) : new Vector2(0, 1.2f)));
-			Engine.Run(0.5f);
+			slide(move.StartsWith("row") ? new Vector2(2.9f, 1.9f + (2 - index) * 1.81f) : new Vector2(2.9f + index * 1.81f, 1.9f), move.StartsWith("row") ? new Vector2(1.2f, 0) : new Vector2(0, 1.2f));
 		}
 
 		Assert.True(Completed(window));
+		// a solved puzzle takes no more slides
+		slide(new Vector2(2.9f, 1.9f), new Vector2(0, 1.2f));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, board());
 		Assert.Null(GameObject.Find("FoxCamera"));
 		Assert.True(window.transform.ChildWithName("center_bg").gameObject.activeSelf);
 		Assert.Equal(GameStatesManager.States.Stage8_FishesCollection, States.currentState);
