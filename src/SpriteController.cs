@@ -28,6 +28,16 @@ public class SpriteController : MonoBehaviour
 		}
 	}
 
+	// Alpha starts from the object's own sprite, which the scene may hold transparent.
+	void Awake()
+	{
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer != null)
+		{
+			alpha = spriteRenderer.color.a;
+		}
+	}
+
 	void Start()
 	{
 		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();

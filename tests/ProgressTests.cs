@@ -64,6 +64,7 @@ public class ProgressTests : SceneTest
 			ptic.peekingOutTrigger = Sprite("peeking out", null, 3, 3, typeof(ClickController));
 			ptic.standingTrigger = Sprite("standing", null, 4, 3, typeof(ClickController));
 			ptic.pear = Sprite("pear", null, 5, 3, typeof(ClickController), typeof(SpriteController), typeof(Animator), typeof(PearFall));
+			ptic.pear.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
 			ptic.breakedPear = Make("broken pear", null, typeof(Animator));
 			ptic.breakedPear.SetActive(false);
 			ptic.wateringCan = Make("watering can");
@@ -86,7 +87,10 @@ public class ProgressTests : SceneTest
 		Assert.Equal(string.Empty, Persistent.Get("PearIs"));
 
 		Click(ptic.standingTrigger);
-		Engine.Run(8);
+		// the pear fades in after the ten flowers
+		Engine.Run(6.15f);
+		Assert.InRange(Alpha(ptic.pear), 0.2f, 0.8f);
+		Engine.Run(2);
 		Assert.Equal(1, ptic.flower10.GetComponent<SpriteController>().Alpha);
 		Assert.Equal(1, ptic.pear.GetComponent<SpriteController>().Alpha);
 		Assert.Equal("YES", Persistent.Get("PearIs"));
