@@ -37,15 +37,12 @@ public class AspectUtility : MonoBehaviour
 				Screen.SetResolution(Screen.width, Screen.height, true);
 				Camera camera =GetComponent <Camera>();	
 
-				float tempCroppedScreenWidth = 0.8333333f;
-
 				Debug.Log("+++");
 				Debug.Log (Screen.width);
-				Debug.Log (tempCroppedScreenWidth);
 				Debug.Log (camera.rect);
-				// A centred 0.8333 width leaves bars of (1 - 0.8333) / 2 ≈ 0.083 on each side.
-				camera.rect = new Rect ((1 - tempCroppedScreenWidth) / 2, 0, tempCroppedScreenWidth, 1);
 			}
+			// The letterbox is worked out again for the new screen, fullscreen or not.
+			SetCamera();
 			cam.aspect = 4 / 3f;
 			// ResetAspect makes the aspect follow the camera's screen rect again.
 			cam.ResetAspect ();

@@ -50,6 +50,12 @@ public class ChestMiniGame : MiniGame {
 
     void WormButtonAction(GameObject sender, Vector2 point)
     {
+        // A solved lock takes no more presses until the window opens again.
+        if (currentIndex == 6)
+        {
+            return;
+        }
+
         // The wrong-answer mark clears on the next press.
         if (noGameObject.activeSelf)
         {

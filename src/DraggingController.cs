@@ -81,7 +81,9 @@ public class DraggingController : MonoBehaviour
 			if(OnDragFinished != null)
 			{
 				// Gives both the raw release point and the same point with the drag offsets added.
-				OnDragFinished(transform.gameObject, new Vector2(hit.point.x,hit.point.y), new Vector2(hit.point.x,hit.point.y)+ (useDelta?delta + deltaOnMobile:Vector2.zero));
+				// The pointer gives the point, since a release over no collider has an empty hit.
+				Vector3 mp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				OnDragFinished(transform.gameObject, new Vector2(mp.x,mp.y), new Vector2(mp.x,mp.y)+ (useDelta?delta + deltaOnMobile:Vector2.zero));
 			}
 			
 		}

@@ -104,7 +104,7 @@ public class EventManager : Singleton<EventManager> {
 			int[] sortingLayersIDs = new int[hits.Length];
 			int[] sortingOrders = new int[hits.Length];
 			
-			int mostFrontmostSortingOrder = -1;
+			int mostFrontmostSortingOrder = int.MinValue;
 			int mostFrontmostHitIndex = 0;
 			
 			
@@ -148,8 +148,8 @@ public class EventManager : Singleton<EventManager> {
 					mostFrontmostHitIndex = i;
 				}
 			}
-			// -1 means no usable hit, so callers get the empty default hit.
-			if(mostFrontmostSortingOrder == -1) return zeroRaycastHit2D;
+			// No hit on that layer means no usable hit, so callers get the empty default hit.
+			if(mostFrontmostSortingOrder == int.MinValue) return zeroRaycastHit2D;
 			return hits[mostFrontmostHitIndex];
 		}
 		else

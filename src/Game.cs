@@ -251,6 +251,10 @@ public class Game : Singleton<Game> {
 
 			_gameRenderer.Render();
 		}
+		else {
+			// A swipe off the board's edge is refused and unlocks input, as a refused swap does.
+			UserInteractive = true;
+		}
 	}
 
 	private void OnTap(int row, int col) 

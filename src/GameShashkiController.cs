@@ -76,11 +76,12 @@ public class GameShashkiController : MiniGame
 
 		// Maps a world click to a cell, assuming columns 59 units and rows 60 units apart from
 		// origin (247,115) in hundredths; the +30 shifts the click by about half a cell so it
-		// rounds to the nearest cell. A click outside the grid gives an index outside 0..9.
+		// rounds to the nearest cell. A click outside the grid gives an index outside 0..9 and is
+		// ignored.
 		int x = ((int) (point.x * 100 + 30) - 247) / 59;
 		int y = ((int) (point.y * 100 + 30) - 115) / 60;
 		
-		if (board[x, y] != 0)
+		if (!isPointInBoard(x, y) || board[x, y] != 0)
 			return;
 		
 		
@@ -340,8 +341,8 @@ public class GameShashkiController : MiniGame
 					}
 				}
 			
-			// With no open end found the reply falls back to cell (0,0), even if that cell is
-			// taken.
+			// With no open end found the reply falls back to the first empty cell from (0,0); a
+			// full board was emptied above.
 			int answerPointX = 0;
 			int answerPointY = 0;
 			
@@ -355,6 +356,11 @@ public class GameShashkiController : MiniGame
 			{
 				answerPointX = (int) secondUnclosedEnd.x;
 				answerPointY = (int) secondUnclosedEnd.y;
+			}
+			for (int i = 1; board[answerPointX, answerPointY] != 0; i++)
+			{
+				answerPointX = i / 10;
+				answerPointY = i % 10;
 			}
 
 			board[answerPointX, answerPointY] = 2;

@@ -512,9 +512,8 @@ public class HUD : Singleton<HUD>
 		{
 			for (int i = 0; i < oldItems.Length; ++i)
 			{
-				// Trims from the end, so it assumes oldItems are the last entries of _items;
-				// OnFinishGameStateHUD passes the whole list.
-				_items.RemoveAt (_items.Count - 1);
+				// Removes the item itself: the next state's items may have been added meanwhile.
+				_items.Remove (oldItems[i]);
 				GameObject.Destroy (oldItems[i]);
 			}
 		}
@@ -672,9 +671,10 @@ public class HUD : Singleton<HUD>
 		currentHint = null;
 
 		HOTween.To (hint.GetComponent<SpriteController>(), 0.5f, new TweenParms().Prop ("Alpha", 0));
-		// Waits longer than the 0.5 s fade so the animator stops only after the hint is invisible.
+		// Waits longer than the 0.5 s fade so the animator stops only after the hint is invisible,
+		// unless ShowHint has shown the same hint again meanwhile.
 		yield return new WaitForSeconds (1);
-		hint.GetComponent<Animator>().SetBool ("active", false);
+		if (hint != currentHint) hint.GetComponent<Animator>().SetBool ("active", false);
 		
 		hintProgress.SetActive(true);
 	}

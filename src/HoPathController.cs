@@ -31,7 +31,7 @@ public class HoPathController : MonoBehaviour {
 			// Captured on the first tween update. After that, movedSprite follows the tween's
 			// world offset from this origin.
 			startPosition = transform.position - transform.localPosition;
-			startAngle = movedSprite.rotation.z;
+			startAngle = movedSprite.eulerAngles.z;
 
 		}
 		

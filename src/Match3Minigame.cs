@@ -15,10 +15,10 @@ public class Match3Minigame : MiniGame
     /// show the complete button.
     /// </summary>
     private void OnComplete() {
+        closeButton.GetComponent<MinigameCloseButton>().ShowCompleteButton();
+
         if (Singleton<GameStatesManager>.Instance.GetCurrentGameState() == GameStatesManager.States.Stage8_Match3Minigame)
         {
-            closeButton.GetComponent<MinigameCloseButton>().ShowCompleteButton();
-
             Singleton<GameStatesManager>.Instance.GoToNextGameState();
 
             finalCutScene.GetComponent<FinalCutSceneStage8>().ShowSkafs(true);

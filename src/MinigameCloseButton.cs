@@ -51,13 +51,13 @@ public class MinigameCloseButton : MonoBehaviour
 	{
 		GameObject winEffect = (GameObject)Instantiate(Resources.Load("HUD/Prefabs/win effect"));
 		winEffect.transform.parent = transform;
-		// Places the effect slightly right of and below the complete button. It is only
-		// deactivated after two seconds.
+		// Places the effect slightly right of and below the complete button. It is destroyed
+		// after two seconds.
 		winEffect.transform.position = completeButton.transform.position + new Vector3(.25f,-.2f);
 		winEffect.GetComponent<ParticleSystem>().Play();
 
 		yield return new WaitForSeconds(2);
-		winEffect.SetActive(false);
+		Destroy(winEffect);
 
 	}
 

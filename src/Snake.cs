@@ -228,8 +228,10 @@ public class Snake : MiniGame {
 				if(IsEqual(nextPearl.transform.position.x, x))
 					if(IsEqual(nextPearl.transform.position.y, y)) {
 						// Growing before the shift lets the new tail segment take the old tail
-						// position.
+						// position; it is put there now, as it may still stand where an earlier
+						// round left it.
 						counter++;
+						snake[counter - 1].transform.position = snake[counter - 2].transform.position;
 					}
 				
 				// Stepping onto any segment loses, including the tail cell that would be vacated

@@ -55,6 +55,8 @@ public class Worm : MonoBehaviour
 
     public void ClickAction(GameObject sender, Vector2 point)
     {
+        // The sequence runs once; a second click is ignored.
+        this.GetComponent<ClickController>().OnClick = null;
         // Clearing this stops OnPoint from reversing the tween, so the fast turn runs to its end.
         this.firstAnimation = false;
         this.tween.velocity = 3f;

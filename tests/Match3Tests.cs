@@ -75,11 +75,16 @@ public class Match3Tests : SceneTest
 	}
 
 	[Fact]
-	public void IceRefusesASwipeAndLeavesTheBoardAsItWas()
+	public void IceAndTheBoardsEdgeRefuseASwipeAndLeaveTheBoardAsItWas()
 	{
 		Open();
 		Game.Chip[,] before = (Game.Chip[,])game.ChipsBoard.Clone();
 		Swipe(1, 3, 2, 3);
+		Engine.Run(1);
+		Assert.Equal(before, game.ChipsBoard);
+		Assert.True(UserInteractive);
+
+		Swipe(0, 0, 0, -1);
 		Engine.Run(1);
 		Assert.Equal(before, game.ChipsBoard);
 		Assert.True(UserInteractive);

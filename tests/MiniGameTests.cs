@@ -43,8 +43,7 @@ public class MiniGameTests : SceneTest
 		return new Vector2((247 + x * 59) / 100f, (115 + y * 60) / 100f);
 	}
 
-	[Fact]
-	public void FiveInARowIsWonByTheChildWhileTheComputerClosesAnOpenLine()
+	static GameObject OpenShashki()
 	{
 		GameObject window = Open(GameStatesManager.States.Stage7_BugsVsSnailsMinigame, "stage7", typeof(SoundManager7), () =>
 		{
@@ -60,7 +59,13 @@ public class MiniGameTests : SceneTest
 			return w;
 		});
 		Engine.Run(7.5f);
+		return window;
+	}
 
+	[Fact]
+	public void FiveInARowIsWonByTheChildWhileTheComputerClosesAnOpenLine()
+	{
+		GameObject window = OpenShashki();
 		Transform runtime = GameObject.Find("Runtime_Shashki").transform;
 		int[][] moves = { new[] { 4, 4 }, new[] { 3, 3 }, new[] { 1, 3 }, new[] { 5, 3 }, new[] { 2, 3 }, new[] { 4, 3 } };
 		for (int i = 0; i < moves.Length; i++)
@@ -80,6 +85,27 @@ public class MiniGameTests : SceneTest
 		Assert.True(Completed(window));
 		Assert.Equal(GameStatesManager.States.Stage7_FinalCutScene, States.currentState);
 		Assert.Equal(11, runtime.childCount);
+	}
+
+	[Fact]
+	public void WithEveryLineClosedTheComputerTakesAnEmptyCellAndAClickOffTheGridIsIgnored()
+	{
+		GameObject window = OpenShashki();
+		Transform runtime = GameObject.Find("Runtime_Shashki").transform;
+		Click(10, 3.84f);
+		Engine.Run(1);
+		Assert.Equal(0, runtime.childCount);
+
+		// the child's chips at 0,0 and 9,9 are shut in by the computer's
+		int[,] board = (int[,])typeof(GameShashkiController).GetField("board", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<GameShashkiController>());
+		board[0, 0] = 1;
+		board[0, 1] = board[1, 0] = board[1, 1] = board[8, 9] = board[9, 8] = board[8, 8] = 2;
+		Vector2 cell = Cell(9, 9);
+		Click(cell.x, cell.y);
+		Engine.Run(1);
+		Assert.Equal(1, board[0, 0]);
+		Assert.Equal(2, board[0, 2]);
+		Assert.Equal((Vector3)Cell(0, 2), runtime.GetChild(runtime.childCount - 1).position);
 	}
 
 	[Fact]
@@ -373,7 +399,7 @@ public class MiniGameTests : SceneTest
 
 		// a round that passes every cell: down the first column, then row by row up the others
 		string heading = "";
-		Assert.True(RunUntil(() =>
+		Func<bool> steer = () =>
 		{
 			Transform head = new[] { "left", "right", "up", "down" }.Select(d => find("snake head " + d)).First(h => h.GetComponent<SpriteController>().Alpha == 1).transform;
 			int col = (int)Math.Round((head.position.x - 1.721794f) / 0.37f), row = (int)Math.Round((6.554598f - head.position.y) / 0.37f);
@@ -387,7 +413,13 @@ public class MiniGameTests : SceneTest
 				Click(find("snake " + next));
 			}
 			return Completed(window);
-		}, 1500, 0.05f));
+		};
+		// the wall's loss hid the fourth segment; left on the first pearl's cell, it is no obstacle
+		Transform pearl = find("sharik").transform, fourth = find("fon snake").transform.GetChild(2);
+		Vector3 firstPearl = fourth.position = pearl.position;
+		Assert.True(RunUntil(() => steer() || pearl.position != firstPearl, 100, 0.05f));
+		Assert.Equal(1, fourth.GetComponent<SpriteController>().Alpha);
+		Assert.True(RunUntil(steer, 1500, 0.05f));
 
 		Assert.Equal(GameStatesManager.States.Stage5_FinalCutScene, States.currentState);
 		Close(window);

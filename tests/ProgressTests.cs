@@ -155,6 +155,25 @@ public class ProgressTests : SceneTest
 		Assert.True(Scene.cache2.activeSelf);
 	}
 
+	[Fact]
+	public void ATweenThatSpeedsUpCruisesAtItsTopSpeedUntilItsLastStretch()
+	{
+		DorveLixTween tween = null;
+		Engine.Load(() =>
+		{
+			tween = Make("mover", null, typeof(DorveLixTween)).GetComponent<DorveLixTween>();
+			tween.GetComponent<Bezier>().nodes = new List<Vector3> { new Vector3(0, 1), new Vector3(10 / 3f, 1), new Vector3(20 / 3f, 1), new Vector3(10, 1) };
+			tween.v0 = 1;
+			tween.velocity = 3;
+			tween.a = 2;
+		});
+		Engine.Frame();
+		tween.Go(true);
+		// one second to speed up over 2 units, then 3 units a second
+		Engine.Run(2);
+		Assert.InRange(tween.transform.position.x, 4.5f, 5.5f);
+	}
+
 	[Theory]
 	[InlineData(1)]
 	[InlineData(2)]

@@ -64,6 +64,12 @@ public class SceneObjectTests : SceneTest
 		Assert.Equal(new Vector2(5, 4), moved);
 		Assert.Equal(new Vector2(5.1f, 4.1f), released);
 		Assert.Equal(new Vector2(5, 4), placed);
+
+		// released over no collider, where the piece did not follow
+		piece.OnDragging = null;
+		Drag(new Vector2(5.1f, 4.1f), new Vector2(8.1f, 6.1f));
+		Assert.Equal(new Vector2(8.1f, 6.1f), released);
+		Assert.Equal(new Vector2(8, 6), placed);
 	}
 
 	[Fact]
@@ -103,13 +109,15 @@ public class SceneObjectTests : SceneTest
 			mover.time = 2;
 			mover.finishFlipNeeded = true;
 			mover.movedSprite = Make("fish").transform;
+			// the fish's own turn is kept on top of the path's heading
+			mover.movedSprite.eulerAngles = new Vector3(0, 0, 30);
 		});
 		Engine.Run(0.5f);
 		Assert.Equal(2, mover.movedSprite.localPosition.x, 1);
-		Assert.Equal(0, mover.movedSprite.eulerAngles.z, 0);
+		Assert.Equal(30, mover.movedSprite.eulerAngles.z, 0);
 		Engine.Run(1);
 		Assert.Equal(2, mover.movedSprite.localPosition.y, 1);
-		Assert.Equal(90, mover.movedSprite.eulerAngles.z, 0);
+		Assert.Equal(120, mover.movedSprite.eulerAngles.z, 0);
 		Engine.Run(0.6f);
 		Assert.Equal(-1, mover.movedSprite.localScale.x);
 		Engine.Run(0.9f);
@@ -169,16 +177,24 @@ public class SceneObjectTests : SceneTest
 	}
 
 	[Theory]
-	[InlineData(1280, 720, 0.125f, 0, 0.75f, 1)]
-	[InlineData(1280, 1024, 0, 0.03125f, 1, 0.9375f)]
-	public void TheCameraIsLetterboxedToFourByThree(int width, int height, float x, float y, float w, float h)
+	[InlineData(1280, 720, false, 0.125f, 0, 0.75f, 1)]
+	[InlineData(1280, 1024, false, 0, 0.03125f, 1, 0.9375f)]
+	[InlineData(1920, 1080, true, 0.125f, 0, 0.75f, 1)]
+	public void TheCameraIsLetterboxedToFourByThree(int width, int height, bool fullScreen, float x, float y, float w, float h)
 	{
-		Screen.SetResolution(width, height, false);
+		Screen.SetResolution(width, height, fullScreen);
 		Camera camera = null;
 		Engine.Load(() => camera = Make("Main Camera", null, typeof(Camera), typeof(AspectUtility)).GetComponent<Camera>());
+		Engine.Frame();
 		Assert.Equal(x, camera.rect.x, 3);
 		Assert.Equal(y, camera.rect.y, 3);
 		Assert.Equal(w, camera.rect.width, 3);
 		Assert.Equal(h, camera.rect.height, 3);
+
+		// a resized window is letterboxed again
+		Screen.SetResolution(1024, 768, false);
+		Engine.Frame();
+		Assert.Equal(1, camera.rect.width, 3);
+		Assert.Equal(1, camera.rect.height, 3);
 	}
 }

@@ -25,7 +25,7 @@ namespace DorveLix
 		/// </summary>
 		public int pathResolution = 50;
 		/// <summary>
-		/// Set only in OnDrawGizmos, which Unity calls in the editor.
+		/// Set in OnDrawGizmos, which Unity calls in the editor and DorveLixTween calls at its start.
 		/// </summary>
 		[HideInInspector]
 		public float length = 0;
@@ -205,8 +205,6 @@ namespace DorveLix
 					transform.position + new Vector3( 1,1,0)
 				};
 			
-			if (!showPath) return;
-
 			Gizmos.color = pathColor;
 
 			length = 0;
@@ -225,7 +223,7 @@ namespace DorveLix
 
 					Vector3 v1 = Evaluate(t1);
 					Vector3 v2 = Evaluate(t2);
-					Gizmos.DrawLine(v1, v2);
+					if (showPath) Gizmos.DrawLine(v1, v2);
 
 					length += (v2-v1).magnitude;
 				}

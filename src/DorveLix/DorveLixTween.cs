@@ -112,6 +112,8 @@ namespace DorveLix
 		public void Start()
 		{
 			path = GetComponent<Bezier>();
+			// Measures path.length, which the slowing down reads; the editor alone draws the path.
+			path.OnDrawGizmos();
 			path.OnComplete = OnMovementComplete;
 			path.OnPoint = OnPointChanged;
 
