@@ -77,7 +77,7 @@ public class Camomile : MiniGame {
 	private void OnDragging(GameObject sender, Vector2 point) {
 		// Pointer speed under 0.1 units per second stops the sound. A faster drag starts it only
 		// if it is not already playing, so it is not restarted every frame.
-		if(((float)(point - prevPosition).magnitude / Time.deltaTime) < 0.1f) {
+		if(((point - prevPosition).magnitude / Time.deltaTime) < 0.1f) {
 			audioSource.Stop();
 		} else {
 			if(!audioSource.isPlaying) {

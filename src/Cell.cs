@@ -18,10 +18,10 @@ public class Cell : MonoBehaviour
 	{
 		_layers = new Dictionary<Game.Cell, GameObject>();
 		
-		_layers[Game.Cell.Ice1] = TransformExtensions.ChildWithName(transform, "ice1").gameObject;
-		_layers[Game.Cell.Ice2] = TransformExtensions.ChildWithName(transform, "ice2").gameObject;
-		_layers[Game.Cell.Chains] = TransformExtensions.ChildWithName(transform, "chains").gameObject;
-		_layers[Game.Cell.Bubble] = TransformExtensions.ChildWithName(transform, "bubble").gameObject;
+		_layers[Game.Cell.Ice1] = transform.ChildWithName("ice1").gameObject;
+		_layers[Game.Cell.Ice2] = transform.ChildWithName("ice2").gameObject;
+		_layers[Game.Cell.Chains] = transform.ChildWithName("chains").gameObject;
+		_layers[Game.Cell.Bubble] = transform.ChildWithName("bubble").gameObject;
 	}
 
 	public void SetupForCell(Game.Cell cell)

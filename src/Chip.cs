@@ -19,17 +19,17 @@ public class Chip : MonoBehaviour
 	{
 		_layers = new Dictionary<Game.Chip, GameObject>();
 		
-		_layers[Game.Chip.Red] = TransformExtensions.ChildWithName(transform, "star").gameObject;
-		_layers[Game.Chip.Blue] = TransformExtensions.ChildWithName(transform, "rybka_sin").gameObject;
-		_layers[Game.Chip.Yellow] = TransformExtensions.ChildWithName(transform, "rybka_yellow").gameObject;
-		_layers[Game.Chip.Green] = TransformExtensions.ChildWithName(transform, "rybka_zelen").gameObject;
-		_layers[Game.Chip.Purple] = TransformExtensions.ChildWithName(transform, "rybka_siren").gameObject;
+		_layers[Game.Chip.Red] = transform.ChildWithName("star").gameObject;
+		_layers[Game.Chip.Blue] = transform.ChildWithName("rybka_sin").gameObject;
+		_layers[Game.Chip.Yellow] = transform.ChildWithName("rybka_yellow").gameObject;
+		_layers[Game.Chip.Green] = transform.ChildWithName("rybka_zelen").gameObject;
+		_layers[Game.Chip.Purple] = transform.ChildWithName("rybka_siren").gameObject;
 		
-		_layers[Game.Chip.Red | Game.Chip.ComboConer] = TransformExtensions.ChildWithName(transform, "star selected").gameObject;
-		_layers[Game.Chip.Blue | Game.Chip.ComboConer] = TransformExtensions.ChildWithName(transform, "rybka_sin selected").gameObject;
-		_layers[Game.Chip.Yellow | Game.Chip.ComboConer] = TransformExtensions.ChildWithName(transform, "rybka_yellow selected").gameObject;
-		_layers[Game.Chip.Green | Game.Chip.ComboConer] = TransformExtensions.ChildWithName(transform, "rybka_zelen selected").gameObject;
-		_layers[Game.Chip.Purple | Game.Chip.ComboConer] = TransformExtensions.ChildWithName(transform, "rybka_siren selected").gameObject;
+		_layers[Game.Chip.Red | Game.Chip.ComboConer] = transform.ChildWithName("star selected").gameObject;
+		_layers[Game.Chip.Blue | Game.Chip.ComboConer] = transform.ChildWithName("rybka_sin selected").gameObject;
+		_layers[Game.Chip.Yellow | Game.Chip.ComboConer] = transform.ChildWithName("rybka_yellow selected").gameObject;
+		_layers[Game.Chip.Green | Game.Chip.ComboConer] = transform.ChildWithName("rybka_zelen selected").gameObject;
+		_layers[Game.Chip.Purple | Game.Chip.ComboConer] = transform.ChildWithName("rybka_siren selected").gameObject;
 	}
 	
 	/// <summary>

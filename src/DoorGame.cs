@@ -40,9 +40,9 @@ public class DoorGame: MiniGame
 			                                       0);
 			
 			slice.GetComponent<DraggingController>().useDelta = true;
-			slice.GetComponent<DraggingController>().OnDragStarted = new DraggingController.DragAction(OnDragStarted);
-			slice.GetComponent<DraggingController>().OnDragging =new DraggingController.DragAction(OnDragging);
-			slice.GetComponent<DraggingController>().OnDragFinished = new DraggingController.DragActionFinished(OnDragFinished);
+			slice.GetComponent<DraggingController>().OnDragStarted = OnDragStarted;
+			slice.GetComponent<DraggingController>().OnDragging =OnDragging;
+			slice.GetComponent<DraggingController>().OnDragFinished = OnDragFinished;
 		}
 	}
 

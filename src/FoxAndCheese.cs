@@ -340,8 +340,8 @@ public class FoxAndCheese : MiniGame
 			// The winning branch can only run once, because input stays off from here on.
 			userInteractive = false;
 			GameObject.Find("FoxCamera").SetActive(false);
-			TransformExtensions.ChildWithName(transform, "cheeseWhiteQuad").gameObject.SetActive(false);
-			TransformExtensions.ChildWithName(transform, "center_bg").gameObject.SetActive(true);
+			transform.ChildWithName("cheeseWhiteQuad").gameObject.SetActive(false);
+			transform.ChildWithName("center_bg").gameObject.SetActive(true);
 			closeButton.GetComponent<MinigameCloseButton>().ShowCompleteButton();
 			Singleton<GameStatesManager>.Instance.GoToNextGameState();
 		}

@@ -548,7 +548,7 @@ public class Game : Singleton<Game> {
 			}
 			// Clears the long-match bits along the run so the scan does not treat the same run
 			// again further on.
-			_matchesBoard[x, y] = (MatchState)((int)_matchesBoard[x, y] & ~(int)(_matchesBoard[x, y] & state));
+			_matchesBoard[x, y] &= ~(_matchesBoard[x, y] & state);
 		}
 
 		if (!isSwipedMatch) {

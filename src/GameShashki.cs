@@ -5,7 +5,7 @@ public class GameShashki : MonoBehaviour
 	private void Start()
 	{
 		// The complete button is given an empty handler, so clicking it does nothing.
-		base.transform.ChildWithName("complete button shashki").GetComponent<ButtonController>().OnClick = delegate(GameObject sender)
+		transform.ChildWithName("complete button shashki").GetComponent<ButtonController>().OnClick = delegate(GameObject sender)
 		{
 		};
 	}

@@ -252,7 +252,7 @@ public class GameShashkiController : MiniGame
 			// A child's line completes the game and locks input.
 			if (value == 1)
 			{
-				((MinigameCloseButton) closeButton.GetComponent<MinigameCloseButton>()).ShowCompleteButton();
+				closeButton.GetComponent<MinigameCloseButton>().ShowCompleteButton();
 				Singleton<GameStatesManager>.Instance.GoToNextGameState();
 				isInterfaceEnabled = false;
 				return true;

@@ -497,7 +497,7 @@ public class HUD : Singleton<HUD>
 		// anchor.
 		GameObject firstOldElement = oldItems.Length == 0 ? null : oldItems[0];
 		float firstX, firstY;
-		if ((bool)firstOldElement)
+		if (firstOldElement)
 		{
 			firstX = firstOldElement.transform.position.x;
 			firstY = firstOldElement.transform.position.y;

@@ -142,38 +142,38 @@ public class MusicGame : MiniGame
 		this.instrumentsSequence = new List<Instrument>();
 		this.currentRepeatTuples = new List<SelectedInstrument>();
 		this.greens = new GameObject[7];
-		this.greens[0] = base.transform.ChildWithName("nota1").gameObject;
-		this.greens[1] = base.transform.ChildWithName("nota2").gameObject;
-		this.greens[2] = base.transform.ChildWithName("nota3").gameObject;
-		this.greens[3] = base.transform.ChildWithName("nota4").gameObject;
-		this.greens[4] = base.transform.ChildWithName("nota5").gameObject;
-		this.greens[5] = base.transform.ChildWithName("nota6").gameObject;
-		this.greens[6] = base.transform.ChildWithName("nota7").gameObject;
+		this.greens[0] = transform.ChildWithName("nota1").gameObject;
+		this.greens[1] = transform.ChildWithName("nota2").gameObject;
+		this.greens[2] = transform.ChildWithName("nota3").gameObject;
+		this.greens[3] = transform.ChildWithName("nota4").gameObject;
+		this.greens[4] = transform.ChildWithName("nota5").gameObject;
+		this.greens[5] = transform.ChildWithName("nota6").gameObject;
+		this.greens[6] = transform.ChildWithName("nota7").gameObject;
 		this.purples = new GameObject[7];
-		this.purples[0] = base.transform.ChildWithName("nota1 purple").gameObject;
-		this.purples[1] = base.transform.ChildWithName("nota2 purple").gameObject;
-		this.purples[2] = base.transform.ChildWithName("nota3 purple").gameObject;
-		this.purples[3] = base.transform.ChildWithName("nota4 purple").gameObject;
-		this.purples[4] = base.transform.ChildWithName("nota5 purple").gameObject;
-		this.purples[5] = base.transform.ChildWithName("nota6 purple").gameObject;
-		this.purples[6] = base.transform.ChildWithName("nota7 purple").gameObject;
+		this.purples[0] = transform.ChildWithName("nota1 purple").gameObject;
+		this.purples[1] = transform.ChildWithName("nota2 purple").gameObject;
+		this.purples[2] = transform.ChildWithName("nota3 purple").gameObject;
+		this.purples[3] = transform.ChildWithName("nota4 purple").gameObject;
+		this.purples[4] = transform.ChildWithName("nota5 purple").gameObject;
+		this.purples[5] = transform.ChildWithName("nota6 purple").gameObject;
+		this.purples[6] = transform.ChildWithName("nota7 purple").gameObject;
 		this.substrates = new GameObject[7];
-		this.substrates[0] = base.transform.ChildWithName("nota1 podlozhka").gameObject;
-		this.substrates[1] = base.transform.ChildWithName("nota2 podlozhka").gameObject;
-		this.substrates[2] = base.transform.ChildWithName("nota3 podlozhka").gameObject;
-		this.substrates[3] = base.transform.ChildWithName("nota4 podlozhka").gameObject;
-		this.substrates[4] = base.transform.ChildWithName("nota5 podlozhka").gameObject;
-		this.substrates[5] = base.transform.ChildWithName("nota6 podlozhka").gameObject;
-		this.substrates[6] = base.transform.ChildWithName("nota7 podlozhka").gameObject;
+		this.substrates[0] = transform.ChildWithName("nota1 podlozhka").gameObject;
+		this.substrates[1] = transform.ChildWithName("nota2 podlozhka").gameObject;
+		this.substrates[2] = transform.ChildWithName("nota3 podlozhka").gameObject;
+		this.substrates[3] = transform.ChildWithName("nota4 podlozhka").gameObject;
+		this.substrates[4] = transform.ChildWithName("nota5 podlozhka").gameObject;
+		this.substrates[5] = transform.ChildWithName("nota6 podlozhka").gameObject;
+		this.substrates[6] = transform.ChildWithName("nota7 podlozhka").gameObject;
 		// The click collider sits on a "transparent" child, so OnManikinClick receives that child
 		// and looks up its parent to get the figure.
-		this.drum.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.piano.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.bell.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.accordion.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.contrabass.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.violin1.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
-		this.violin2.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnManikinClick);
+		this.drum.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.piano.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.bell.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.accordion.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.contrabass.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.violin1.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
+		this.violin2.transform.FindChild("transparent").gameObject.GetComponent<ClickController>().OnClick = this.OnManikinClick;
 	}
 
 	/// <summary>
@@ -199,7 +199,7 @@ public class MusicGame : MiniGame
 			gameObject3.GetComponent<SpriteController>().Alpha = 1f;
 			gameObject3.transform.localScale = Vector3.one;
 			gameObject3.transform.eulerAngles = Vector3.zero;
-			gameObject3.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.OnNoteClick);
+			gameObject3.GetComponent<ClickController>().OnClick = this.OnNoteClick;
 		}
 		this.note = 1;
 		this.timer = 0f;
@@ -215,7 +215,7 @@ public class MusicGame : MiniGame
 	{
 		base.OnClose();
 		this.gamePhase = Phases.IDLE;
-		base.GetComponent<AudioSource>().Stop();
+		GetComponent<AudioSource>().Stop();
 		this.drum.GetComponent<AudioSource>().Stop();
 		this.piano.GetComponent<AudioSource>().Stop();
 		this.accordion.GetComponent<AudioSource>().Stop();
@@ -237,7 +237,7 @@ public class MusicGame : MiniGame
 	{
 		// Only the backing sprite of the current note reacts; taps on other notes, done or not,
 		// are ignored.
-		if (System.Array.IndexOf<GameObject>(this.substrates, sender) == this.note - 1)
+		if (System.Array.IndexOf(this.substrates, sender) == this.note - 1)
 		{
 			// Resets the pulse so the note is shown at rest while the tune plays.
 			this.SetScaleAndRotation(1f, 0f);
@@ -331,7 +331,7 @@ public class MusicGame : MiniGame
 		this.corrected = true;
 		this.currentRepeatIndex = 0;
 		this.gameTimer = 0f;
-		AudioSource component = base.GetComponent<AudioSource>();
+		AudioSource component = GetComponent<AudioSource>();
 		component.volume = SoundManager.soundVolume;
 		component.clip = this.mix;
 		component.Play();
@@ -374,7 +374,7 @@ public class MusicGame : MiniGame
 				}
 			}
 			// The end of the mix, not the last offset, decides when the player may start replying.
-			if (!base.GetComponent<AudioSource>().isPlaying)
+			if (!GetComponent<AudioSource>().isPlaying)
 			{
 				for (int j = 0; j < this.instrumentsSequence.Count; j++)
 				{

@@ -38,8 +38,8 @@ public class Stage5ButtonHandlers : ButtonHandlers
     void Start()
     {
         this.hud = Singleton<SceneManager>.Instance.hud;
-        this.hud.OnClicked = new HUD.ItemAction(HUDClicked);
-        this.hud.OnChanged = new HUD.ItemAction(HUDChanged);
+        this.hud.OnClicked = HUDClicked;
+        this.hud.OnChanged = HUDChanged;
         this.hud.OnPauseClicked = (() => {
             Singleton<SceneManager>.Instance.BackToMainMenu();
         });
@@ -55,8 +55,8 @@ public class Stage5ButtonHandlers : ButtonHandlers
         if (Singleton<GameStatesManager>.Instance.currentState > GameStatesManager.States.Finished)
         {
             Singleton<HUD>.Instance.SubstituteItems(new GameObject[]{}, new GameObject[]{Singleton<HUD>.Instance.CreateInterfaceItem(HUD.InterfaceItems.Stage5_Camomile, 0), Singleton<HUD>.Instance.CreateInterfaceItem(HUD.InterfaceItems.Stage5_Snake, 0)});
-            base.GetComponent<FinalCutScene5>().snakeShort.SetActive(false);
-            base.GetComponent<FinalCutScene5>().standingGirl.SetActive(false);
+            GetComponent<FinalCutScene5>().snakeShort.SetActive(false);
+            GetComponent<FinalCutScene5>().standingGirl.SetActive(false);
         }
         GameObject gazeta = GameObject.Find("11_gazeta");
         Singleton<SceneManager>.Instance.AddHintedCache1(gazeta);
@@ -73,7 +73,7 @@ public class Stage5ButtonHandlers : ButtonHandlers
         // stuck before it.
         if (Singleton<GameStatesManager>.Instance.currentState == GameStatesManager.States.Stage5_FinalCutScene)
         {
-            base.GetComponent<FinalCutScene5>().PlayCutScene();
+            GetComponent<FinalCutScene5>().PlayCutScene();
         }
         Singleton<GameStatesManager>.Instance.CheckHintsUsage();
     }

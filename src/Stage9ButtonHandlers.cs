@@ -34,7 +34,7 @@ public class Stage9ButtonHandlers : ButtonHandlers {
 
     void Start () 
     {
-        _hud = (HUD)FindObjectOfType(typeof(HUD));
+        _hud = FindObjectOfType<HUD>();
 
         _hud.OnClicked = HUDClicked;
         _hud.OnChanged = HUDChanged;

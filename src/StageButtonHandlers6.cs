@@ -35,8 +35,8 @@ public class StageButtonHandlers6 : ButtonHandlers
 	private void Start()
 	{
 		this.hud = Singleton<SceneManager>.Instance.hud;
-		this.hud.OnClicked = new HUD.ItemAction(this.HUDClicked);
-		this.hud.OnChanged = new HUD.ItemAction(this.HUDChanged);
+		this.hud.OnClicked = this.HUDClicked;
+		this.hud.OnChanged = this.HUDChanged;
 		this.hud.OnPauseClicked = delegate()
 		{
 			Singleton<SceneManager>.Instance.BackToMainMenu();
@@ -58,8 +58,8 @@ public class StageButtonHandlers6 : ButtonHandlers
 				Singleton<HUD>.Instance.CreateInterfaceItem(HUD.InterfaceItems.Stage6_Music, 0),
 				Singleton<HUD>.Instance.CreateInterfaceItem(HUD.InterfaceItems.Stage6_Puzzle, 0)
 			});
-			base.GetComponent<FinalCutScene6>().GirlStanding.SetActive(false);
-			base.GetComponent<FinalCutScene6>().dogStanding.SetActive(false);
+			GetComponent<FinalCutScene6>().GirlStanding.SetActive(false);
+			GetComponent<FinalCutScene6>().dogStanding.SetActive(false);
 		}
 		// Every figure and the dog start animating when the scene opens; MusicGame's OnClose later
 		// sets all the instrument figures back to inactive.
@@ -80,7 +80,7 @@ public class StageButtonHandlers6 : ButtonHandlers
 		// The final cut scene starts only when the saved state is exactly Stage6_FinalCutScene.
 		if (Singleton<GameStatesManager>.Instance.currentState == GameStatesManager.States.Stage6_FinalCutScene)
 		{
-			base.GetComponent<FinalCutScene6>().PlayCutScene();
+			GetComponent<FinalCutScene6>().PlayCutScene();
 		}
 		Singleton<GameStatesManager>.Instance.CheckHintsUsage();
 	}

@@ -130,7 +130,7 @@ public class WebDropsGame : MiniGame {
 		
 		if (collectedDrops == finishDrops)
 		{
-			((MinigameCloseButton) closeButton.GetComponent<MinigameCloseButton>()).ShowCompleteButton();
+			closeButton.GetComponent<MinigameCloseButton>().ShowCompleteButton();
 			Singleton<GameStatesManager>.Instance.GoToNextGameState();
 		}
 	}

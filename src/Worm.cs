@@ -40,10 +40,10 @@ public class Worm : MonoBehaviour
         {
             // Until clicked, the worm head sways back and forth along its path at low speed.
             this.tween = this.wormHead.GetComponent<DorveLixTween>();
-            this.tween.OnComplete = new DorveLixTween.OnCompleteAction(this.OnComplete);
-            this.tween.OnPoint = new DorveLixTween.OnPointAction(this.OnPoint);
+            this.tween.OnComplete = this.OnComplete;
+            this.tween.OnPoint = this.OnPoint;
 
-            this.GetComponent<ClickController>().OnClick = new ClickController.ClickAction(this.ClickAction);
+            this.GetComponent<ClickController>().OnClick = this.ClickAction;
             this.tween.velocity = 0.3f;
             this.tween.Go(true);
 
