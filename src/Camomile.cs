@@ -36,9 +36,9 @@ public class Camomile : MiniGame {
 		
 		camomile = GameObject.Find("romashka");
 
-		// A saved game state past 5200 means this puzzle was already solved, so the shells start
-		// out open.
-		if((int)Singleton<GameStatesManager>.Instance.currentState > 5200) {
+		// A saved game state past Stage5_CamomileMinigame means this puzzle was already solved, so
+		// the shells start out open.
+		if(Singleton<GameStatesManager>.Instance.currentState > GameStatesManager.States.Stage5_CamomileMinigame) {
 			GameObject shellOpenedAll = GameObject.Find("rakushki-kresla-otkrytye");
 			shellOpenedAll.GetComponent<SpriteController>().Alpha = 1f;
 		

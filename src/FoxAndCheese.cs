@@ -157,7 +157,7 @@ public class FoxAndCheese : MiniGame
 
 		    // The drag is clamped to one full loop: 1.81 horizontally (2 cells) and 3.62
 		    // vertically (3 cells).
-		    v = Mathf.Clamp(v, -1.81f * (movementDirection == MovementDirection.Horizontal ? 1f : 2f), squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f));
+		    v = Mathf.Clamp(v, -squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f), squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f));
 
 
 			if (movementDirection == MovementDirection.Horizontal)
@@ -193,7 +193,7 @@ public class FoxAndCheese : MiniGame
 		{
 			v = delta.y;
 		}
-	    v = Mathf.Clamp(v, -1.81f * (movementDirection == MovementDirection.Horizontal ? 1f : 2f), squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f));
+	    v = Mathf.Clamp(v, -squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f), squardSize * (movementDirection == MovementDirection.Horizontal ? 1f : 2f));
 
 	    dx = 0;
 	    dy = 0;
@@ -212,7 +212,7 @@ public class FoxAndCheese : MiniGame
 			    {
 				    dx = -2;
 			    }
-			    else if (v < -1.81f)
+			    else if (v < -squardSize)
 			    {
 				    dx = -1;
 				    index = currentTuple.index2;
@@ -250,7 +250,7 @@ public class FoxAndCheese : MiniGame
 			    {
 				    dy = 2;
 			    }
-			    else if (v < -1.81f)
+			    else if (v < -squardSize)
 			    {
 				    dy = 1;
 			    }
@@ -426,7 +426,7 @@ public class FoxAndCheese : MiniGame
 			{
 				if (board[i, j] == index + 1)
 				{
-					return this.basePosition + new Vector3(squardSize* j, -(1.81f * i), 0f);
+					return this.basePosition + new Vector3(squardSize* j, -(squardSize * i), 0f);
 				}
 			}
 		}

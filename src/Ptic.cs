@@ -60,8 +60,8 @@ public class Ptic : MonoBehaviour {
             breakedPear.SetActive(true);
         }
 
-        // The standing pose is restored only while the game state is at most 8200.
-        if (Persistent.Get("PticStanding") == "YES" && (int)Singleton<GameStatesManager>.Instance.currentState <= 8200) {            
+        // The standing pose is restored only up to the fox mini-game's state.
+        if (Persistent.Get("PticStanding") == "YES" && Singleton<GameStatesManager>.Instance.currentState <= GameStatesManager.States.Stage8_FoxMinigame) {            
             pticAnimator.Play("ptic_zelenyi_stoit");
         }
 

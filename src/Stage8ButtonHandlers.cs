@@ -18,11 +18,11 @@ public class Stage8ButtonHandlers : ButtonHandlers {
     }
 
     /// <summary>
-    /// Runs before Start: past state 8600 the stage is only revisited, and saving is turned off so
-    /// replays change nothing.
+    /// Runs before Start: past its final cut scene the stage is only revisited, and saving is turned
+    /// off so replays change nothing.
     /// </summary>
     void Awake() {
-        if ((int)Singleton<GameStatesManager>.Instance.currentState > 8600)
+        if (Singleton<GameStatesManager>.Instance.currentState > GameStatesManager.States.Stage8_FinalCutScene)
             Persistent.SaveActive = false;
     }
 
@@ -47,7 +47,7 @@ public class Stage8ButtonHandlers : ButtonHandlers {
         };
 
         // On revisits the HUD gets both minigame items and the finished characters are hidden.
-        if ((int)Singleton<GameStatesManager>.Instance.currentState > 8600) {
+        if (Singleton<GameStatesManager>.Instance.currentState > GameStatesManager.States.Stage8_FinalCutScene) {
             Singleton<HUD>.Instance.SubstituteItems(
                                                     new GameObject[] {},
                                                     new GameObject[] {
