@@ -420,8 +420,6 @@ public class HUD : Singleton<HUD>
 		// The "hud" bundle sprite is used as it is, with no HD swap.
 		imageTransform.GetComponent<SpriteController>().withoutHD = true;
 
-		Transform counterTransform = item.transform.ChildWithName("counter");
-
 		imageTransform.GetComponent<ButtonController>().OnClick = ItemClicked;
 
 		item.GetComponent<InterfaceItemController>().OnChanged = ItemChanged;

@@ -24,8 +24,7 @@ public class ImageController : MonoBehaviour
 			}
 			else
 			{
-				string goName = gameObject.name;
-				if (sprite == null) Debug.Log ("Не найден спрайт в бандле, " + bundleName + ", " + spriteName + ", " + gameObject.name);
+				Debug.Log ("Не найден спрайт в бандле, " + bundleName + ", " + spriteName + ", " + gameObject.name);
 			}
 		}
 	}

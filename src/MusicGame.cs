@@ -119,11 +119,6 @@ public class MusicGame : MiniGame
 	private class SelectedInstrument
 	{
 
-		public SelectedInstrument()
-		{
-		}
-
-
 		public AudioClip clip;
 
 		public GameObject go;

@@ -4,10 +4,6 @@
 /// </summary>
 public class SoundManager6 : SoundManager
 {
-	public SoundManager6()
-	{
-	}
-
 	public override void Start()
 	{
 		base.Start();
