@@ -43,7 +43,7 @@ public class MusicGame : MiniGame
 	/// Figures the player has tapped in this round, in tap order; its length is compared with
 	/// instrumentsSequence to end the round.
 	/// </summary>
-	private List<SelectedInstrument> currentRepeatTuples;
+	private List<SelectedInstrument> currentRepeatInstruments;
 
 	private int currentRepeatIndex;
 
@@ -135,7 +135,7 @@ public class MusicGame : MiniGame
 	{
 		base.Setup();
 		this.instrumentsSequence = new List<Instrument>();
-		this.currentRepeatTuples = new List<SelectedInstrument>();
+		this.currentRepeatInstruments = new List<SelectedInstrument>();
 		this.greens = new GameObject[7];
 		this.greens[0] = transform.ChildWithName("nota1").gameObject;
 		this.greens[1] = transform.ChildWithName("nota2").gameObject;
@@ -177,24 +177,24 @@ public class MusicGame : MiniGame
 	/// </summary>
 	public override void Init()
 	{
-		foreach (GameObject gameObject in this.greens)
+		foreach (GameObject green in this.greens)
 		{
-			gameObject.GetComponent<SpriteController>().Alpha = 1f;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.eulerAngles = Vector3.zero;
+			green.GetComponent<SpriteController>().Alpha = 1f;
+			green.transform.localScale = Vector3.one;
+			green.transform.eulerAngles = Vector3.zero;
 		}
-		foreach (GameObject gameObject2 in this.purples)
+		foreach (GameObject purple in this.purples)
 		{
-			gameObject2.GetComponent<SpriteController>().Alpha = 0f;
-			gameObject2.transform.localScale = Vector3.one;
-			gameObject2.transform.eulerAngles = Vector3.zero;
+			purple.GetComponent<SpriteController>().Alpha = 0f;
+			purple.transform.localScale = Vector3.one;
+			purple.transform.eulerAngles = Vector3.zero;
 		}
-		foreach (GameObject gameObject3 in this.substrates)
+		foreach (GameObject substrate in this.substrates)
 		{
-			gameObject3.GetComponent<SpriteController>().Alpha = 1f;
-			gameObject3.transform.localScale = Vector3.one;
-			gameObject3.transform.eulerAngles = Vector3.zero;
-			gameObject3.GetComponent<ClickController>().OnClick = this.OnNoteClick;
+			substrate.GetComponent<SpriteController>().Alpha = 1f;
+			substrate.transform.localScale = Vector3.one;
+			substrate.transform.eulerAngles = Vector3.zero;
+			substrate.GetComponent<ClickController>().OnClick = this.OnNoteClick;
 		}
 		this.note = 1;
 		this.timer = 0f;
@@ -247,20 +247,20 @@ public class MusicGame : MiniGame
 		// the expected count.
 		if (this.gamePhase == Phases.REPEAT_SOUND && this.currentRepeatIndex < this.instrumentsSequence.Count)
 		{
-			SelectedInstrument selectedTuple = this.GetSelectedTuple(sender.transform.parent.gameObject);
+			SelectedInstrument selectedInstrument = this.GetSelectedInstrument(sender.transform.parent.gameObject);
 			Instrument instrument = this.instrumentsSequence[this.currentRepeatIndex];
 			// The order is checked tap by tap; one wrong figure fails the whole round, though the
 			// remaining taps are still accepted and played.
-			if (instrument.go != selectedTuple.go)
+			if (instrument.go != selectedInstrument.go)
 			{
 				this.corrected = false;
 			}
-			this.currentRepeatTuples.Add(selectedTuple);
-			AudioSource component = selectedTuple.go.GetComponent<AudioSource>();
-			component.volume = SoundManager.soundVolume;
-			component.clip = selectedTuple.clip;
-			component.Play();
-			selectedTuple.go.GetComponent<Animator>().SetBool("active", true);
+			this.currentRepeatInstruments.Add(selectedInstrument);
+			AudioSource audioSource = selectedInstrument.go.GetComponent<AudioSource>();
+			audioSource.volume = SoundManager.soundVolume;
+			audioSource.clip = selectedInstrument.clip;
+			audioSource.Play();
+			selectedInstrument.go.GetComponent<Animator>().SetBool("active", true);
 			this.currentRepeatIndex++;
 		}
 	}
@@ -322,14 +322,14 @@ public class MusicGame : MiniGame
 		}
 		// Round state is reset after the sequence is built and before the mix starts, so
 		// REPEAT_SOUND never sees taps from an earlier round.
-		this.currentRepeatTuples.Clear();
+		this.currentRepeatInstruments.Clear();
 		this.corrected = true;
 		this.currentRepeatIndex = 0;
 		this.gameTimer = 0f;
-		AudioSource component = GetComponent<AudioSource>();
-		component.volume = SoundManager.soundVolume;
-		component.clip = this.mix;
-		component.Play();
+		AudioSource audioSource = GetComponent<AudioSource>();
+		audioSource.volume = SoundManager.soundVolume;
+		audioSource.clip = this.mix;
+		audioSource.Play();
 	}
 
 	private void Update()
@@ -339,9 +339,9 @@ public class MusicGame : MiniGame
 			this.timer += Time.deltaTime;
 			// Pulse while waiting: scale swings 0.95..1.05 and rotation -9..9 degrees with the
 			// same phase.
-			float num = 1f + 0.05f * Mathf.Sin(this.timer * 3f);
-			float num2 = 9f * Mathf.Sin(this.timer * 3f);
-			this.SetScaleAndRotation(num, num2);
+			float scale = 1f + 0.05f * Mathf.Sin(this.timer * 3f);
+			float rotation = 9f * Mathf.Sin(this.timer * 3f);
+			this.SetScaleAndRotation(scale, rotation);
 		}
 		else
 		{
@@ -373,9 +373,9 @@ public class MusicGame : MiniGame
 			{
 				for (int j = 0; j < this.instrumentsSequence.Count; j++)
 				{
-					Instrument instrument2 = this.instrumentsSequence[j];
-					Debug.Log("off " + instrument2.go.name);
-					instrument2.go.GetComponent<Animator>().SetBool("active", false);
+					Instrument instrument = this.instrumentsSequence[j];
+					Debug.Log("off " + instrument.go.name);
+					instrument.go.GetComponent<Animator>().SetBool("active", false);
 				}
 				this.gamePhase = Phases.REPEAT_SOUND;
 			}
@@ -384,10 +384,10 @@ public class MusicGame : MiniGame
 		{
 			// Counts tapped figures whose sound has ended; the round is judged only when every
 			// expected tap has been made and heard out.
-			int num = 0;
-			for (int k = 0; k < this.currentRepeatTuples.Count; k++)
+			int finishedCount = 0;
+			for (int k = 0; k < this.currentRepeatInstruments.Count; k++)
 			{
-				SelectedInstrument selectedInstrument = this.currentRepeatTuples[k];
+				SelectedInstrument selectedInstrument = this.currentRepeatInstruments[k];
 				if (selectedInstrument.isPlaying)
 				{
 					if (!selectedInstrument.go.GetComponent<AudioSource>().isPlaying)
@@ -398,10 +398,10 @@ public class MusicGame : MiniGame
 				}
 				else
 				{
-					num++;
+					finishedCount++;
 				}
 			}
-			if (num == this.instrumentsSequence.Count)
+			if (finishedCount == this.instrumentsSequence.Count)
 			{
 				if (this.corrected)
 				{
@@ -445,7 +445,7 @@ public class MusicGame : MiniGame
 	/// Uses the clip the figure has in the current tune; a figure absent from the tune gets a fixed
 	/// fallback clip so a wrong tap still makes a sound.
 	/// </summary>
-	private SelectedInstrument GetSelectedTuple(GameObject go)
+	private SelectedInstrument GetSelectedInstrument(GameObject go)
 	{
 		SelectedInstrument selectedInstrument = new SelectedInstrument();
 		selectedInstrument.go = go;
