@@ -13,7 +13,7 @@ public class Chip : MonoBehaviour
 	/// </summary>
 	Dictionary<Game.Chip, GameObject> _layers;
 
-	private const float animationDuaration = 0.3f;
+	private const float animationDuration = 0.3f;
 
 	public void Init()
 	{
@@ -51,7 +51,7 @@ public class Chip : MonoBehaviour
 	{
 		GameRenderer.AnimateCounter++;
 		
-		HOTween.To(transform, animationDuaration, new TweenParms().Prop("position", pos).OnComplete(() =>
+		HOTween.To(transform, animationDuration, new TweenParms().Prop("position", pos).OnComplete(() =>
 		{
             GameRenderer.AnimateCounter--;
 		}));
@@ -62,7 +62,7 @@ public class Chip : MonoBehaviour
 		GameRenderer.AnimateCounter++;
 
 		// Two yoyo loops go to pos and back, so the chip ends where it started.
-		HOTween.To(transform, animationDuaration, new TweenParms().Prop("position", pos).Loops(2, LoopType.Yoyo)
+		HOTween.To(transform, animationDuration, new TweenParms().Prop("position", pos).Loops(2, LoopType.Yoyo)
             .OnComplete(() =>
             {
                 GameRenderer.AnimateCounter--;
@@ -77,7 +77,7 @@ public class Chip : MonoBehaviour
 		// to zero.
 		var localScale = transform.localScale;
 
-		HOTween.To(transform, animationDuaration, new TweenParms().Prop("localScale", Vector3.zero).OnComplete(() =>
+		HOTween.To(transform, animationDuration, new TweenParms().Prop("localScale", Vector3.zero).OnComplete(() =>
 		{
 			transform.localScale = localScale;
 			gameObject.SetActive(false);

@@ -25,7 +25,7 @@ public class FinalCutScene5 : MonoBehaviour {
 
 		// The stage changes after 6 seconds, before the game state advances.
 		yield return new WaitForSeconds(6);
-		Singleton<SceneManager>.Instance.GotToNextStage();
+		Singleton<SceneManager>.Instance.GoToNextStage();
 		Singleton<GameStatesManager>.Instance.GoToNextGameState();
 	}
 }

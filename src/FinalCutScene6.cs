@@ -33,7 +33,7 @@ public class FinalCutScene6 : MonoBehaviour
         this.dogWalking.SetActive(true);
         this.openedWindow.SetActive(true);
         yield return new WaitForSeconds(4f);
-        Singleton<SceneManager>.Instance.GotToNextStage();
+        Singleton<SceneManager>.Instance.GoToNextStage();
         Singleton<GameStatesManager>.Instance.GoToNextGameState();
     }
 }

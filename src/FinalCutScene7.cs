@@ -28,7 +28,7 @@ public class FinalCutScene7 : MonoBehaviour {
 		this.jukGoOut.SetActive(true);
 		((SoundManager7)Singleton<SceneManager>.Instance.GetSoundManager ()).MakeJukSound ();
 		yield return new WaitForSeconds (5.0f);
-		Singleton<SceneManager>.Instance.GotToNextStage ();
+		Singleton<SceneManager>.Instance.GoToNextStage ();
 		Singleton<GameStatesManager>.Instance.GoToNextGameState ();
 	}
 }

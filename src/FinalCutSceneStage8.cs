@@ -46,7 +46,7 @@ public class FinalCutSceneStage8 : MonoBehaviour {
 		yield return new WaitForSeconds(2);
 		
 		// Waits 4 s and then 2 s so the walking animation can play before the stage changes.
-		Singleton<SceneManager>.Instance.GotToNextStage();
+		Singleton<SceneManager>.Instance.GoToNextStage();
 		Singleton<GameStatesManager>.Instance.GoToNextGameState();
 	}
 }

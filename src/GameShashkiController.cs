@@ -417,13 +417,13 @@ public class GameShashkiController : MiniGame
 		x += dx;
 		y += dy;
 		
-		int lenght = 0;
+		int length = 0;
 		
 		while (isPointInBoard(x, y))
 		{
 			if (board[x, y] == 1)
 			{
-				lenght++;
+				length++;
 				x += dx;
 				y += dy;
 			}
@@ -442,19 +442,19 @@ public class GameShashkiController : MiniGame
 		
 		// A run closed at both ends cannot grow, so it counts as length zero.
 		if (unclosedEnds == 0)
-			lenght = 0;
+			length = 0;
 		
-		if (lenght > dangerousLength)
+		if (length > dangerousLength)
 		{
-			dangerousLength = lenght;
+			dangerousLength = length;
 			
 			firstUnclosedEnd = firstEnd;
 			secondUnclosedEnd = secondEnd;
 		}
 		else
-			if (lenght == dangerousLength && unclosedEnds > dangerousEnds)
+			if (length == dangerousLength && unclosedEnds > dangerousEnds)
 		{
-			dangerousLength = lenght;
+			dangerousLength = length;
 			
 			firstUnclosedEnd = firstEnd;
 			secondUnclosedEnd = secondEnd;

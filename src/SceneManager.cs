@@ -137,7 +137,7 @@ public class SceneManager : Singleton<SceneManager>
 	/// <summary>
 	/// Stage5 goes on to Stage6, and so on, with the next stage's bundles.
 	/// </summary>
-	public void GotToNextStage()
+	public void GoToNextStage()
 	{
 		string nextStage = "Stage" + (int.Parse(Application.loadedLevelName.Substring("Stage".Length)) + 1);
 		AssetManager.Instance.LoadScene(nextStage);

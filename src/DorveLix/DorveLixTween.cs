@@ -25,7 +25,7 @@ namespace DorveLix
 		public float a = 0;
 
 		float v = 0;
-		float aceleratedDistance = 0;
+		float acceleratedDistance = 0;
 
 		float length = 0;
 		float time = 0;
@@ -64,14 +64,14 @@ namespace DorveLix
 		{
 			if(!isActive) return;
 			time += Time.deltaTime;
-			// Speeds up over aceleratedDistance and slows over the same distance before
+			// Speeds up over acceleratedDistance and slows over the same distance before
 			// path.length. Cruising resets time, so slowing is timed from entering the last
 			// stretch.
-			if(length < aceleratedDistance)
+			if(length < acceleratedDistance)
 			{
 				v = v0 + a * time;
 			}
-			else if(length > path.length - aceleratedDistance)
+			else if(length > path.length - acceleratedDistance)
 			{
 				v = velocity - a * time;
 			}
@@ -122,7 +122,7 @@ namespace DorveLix
 
 			if(a == 0)
 			{
-				aceleratedDistance = 0;
+				acceleratedDistance = 0;
 				v = velocity;
 			}
 			else
@@ -130,7 +130,7 @@ namespace DorveLix
 				// Solves t = (velocity - v0) / a and d = v0·t + a·t²/2. For example, v0 1,
 				// velocity 3 and a 2 give t 1 and d 2.
 				float accelerationTime = (velocity - v0) / a;
-				aceleratedDistance = v0 * accelerationTime + (a * accelerationTime * accelerationTime / 2);
+				acceleratedDistance = v0 * accelerationTime + (a * accelerationTime * accelerationTime / 2);
 			}
 		}
 		
