@@ -103,9 +103,9 @@ public class AssetManager : MonoBehaviour
 		bundlesList.Add ("atlasses/hud");
 		bundlesList.Add ("scenes/" + lowerCaseSceneName);
 
-		foreach (string _bundleName in bundlesList) 
+		foreach (string bundleName in bundlesList) 
 		{
-			LoadBundle(_bundleName);
+			LoadBundle(bundleName);
 		}
 	}
 
@@ -118,18 +118,18 @@ public class AssetManager : MonoBehaviour
 
 	void LoadBundle(string bundleName)
 	{
-		bool ishighResolution;
+		bool isAtlas;
 
 		// Only names under "scenes/" are scene bundles; the rest are atlases. Every name needs a
 		// '/', since part [1] becomes the short name, for example "atlasses/girl" gives "girl".
 		if(bundleName.Split('/')[0] == "scenes")
-			ishighResolution = false;
+			isAtlas = false;
 		else
-			ishighResolution = true;
+			isAtlas = true;
 
 		string shortBundleName = bundleName.Split('/')[1];
 
-		if(ishighResolution)
+		if(isAtlas)
 		{
 			if(Application.platform == RuntimePlatform.OSXPlayer ||
 			   Application.platform == RuntimePlatform.WindowsPlayer ||
@@ -140,49 +140,49 @@ public class AssetManager : MonoBehaviour
 				// lacks.
 				if(ResolutionSetter.isHD)
 				{
-					LoadBundle2(bundleName + "-hd", shortBundleName + "-hd", ishighResolution);
-					LoadBundle2(bundleName + "-sd", shortBundleName + "-sd", ishighResolution);
+					LoadBundleFile(bundleName + "-hd", shortBundleName + "-hd", isAtlas);
+					LoadBundleFile(bundleName + "-sd", shortBundleName + "-sd", isAtlas);
 				}
 				else
 				{
-					LoadBundle2(bundleName + "-sd", shortBundleName + "-sd", ishighResolution);
+					LoadBundleFile(bundleName + "-sd", shortBundleName + "-sd", isAtlas);
 				}
 			}
 			else
 			{
 				if(ResolutionSetter.isHD)
 				{
-					LoadBundle2(bundleName + "-hd", shortBundleName + "-hd", ishighResolution);
-					LoadBundle2(bundleName + "-sd", shortBundleName + "-sd", ishighResolution);
+					LoadBundleFile(bundleName + "-hd", shortBundleName + "-hd", isAtlas);
+					LoadBundleFile(bundleName + "-sd", shortBundleName + "-sd", isAtlas);
 				}
 				else
 				{
-					LoadBundle2(bundleName + "-sd", shortBundleName + "-sd", ishighResolution);
+					LoadBundleFile(bundleName + "-sd", shortBundleName + "-sd", isAtlas);
 				}
 			}
 		}
 		else
 		{
-			LoadBundle2(bundleName, shortBundleName, ishighResolution);
+			LoadBundleFile(bundleName, shortBundleName, isAtlas);
 		}
 	}
-	void LoadBundle2(string bundleName, string shortBundleName, bool isAtlas)
+	void LoadBundleFile(string bundleName, string shortBundleName, bool isAtlas)
 	{
 		AssetBundle bundle = AssetBundle.LoadFromFile (pathToBundles + bundleName);
 
 		if(isAtlas)
 		{
-			Dictionary<string, Sprite> tempSprites = new Dictionary<string, Sprite>();
+			Dictionary<string, Sprite> bundleSprites = new Dictionary<string, Sprite>();
 			Sprite[] spritesToAdd = bundle.LoadAllAssets<Sprite>();
 
 			for (int i = 0; i < spritesToAdd.Length; i++) 
 			{
 				// Sprite names must be unique within one bundle, because Add throws on a
 				// duplicate.
-				tempSprites.Add(spritesToAdd[i].name, spritesToAdd[i]);
+				bundleSprites.Add(spritesToAdd[i].name, spritesToAdd[i]);
 			}		
 
-			sprites.Add(shortBundleName, tempSprites);
+			sprites.Add(shortBundleName, bundleSprites);
 			Debug.Log (shortBundleName);
 
 			// Unload(false) releases the bundle but keeps the sprites already loaded into the
@@ -202,18 +202,18 @@ public class AssetManager : MonoBehaviour
 	/// </summary>
 	public Sprite GetSprite(string bundleName, string spriteName)
 	{
-		Sprite sprite = GetSprite2(bundleName + "-hd", spriteName);
+		Sprite sprite = GetSpriteFromBundle(bundleName + "-hd", spriteName);
 		
 		
 		if(sprite == null)
 		{
-			sprite = GetSprite2(bundleName + "-sd", spriteName);
+			sprite = GetSpriteFromBundle(bundleName + "-sd", spriteName);
 		}
 
 		return sprite;
 	}
 
-	public Sprite GetSprite2(string bundleName, string spriteName)
+	public Sprite GetSpriteFromBundle(string bundleName, string spriteName)
 	{
 		Sprite sprite = null;
 

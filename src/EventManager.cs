@@ -98,7 +98,7 @@ public class EventManager : Singleton<EventManager> {
 		
 		if(hits.Length > 0)
 		{
-			int minSortingLayerOrder = 0;
+			int frontmostSortingLayerOrder = 0;
 			
 			
 			int[] sortingLayersIDs = new int[hits.Length];
@@ -136,13 +136,13 @@ public class EventManager : Singleton<EventManager> {
 			// highest sortingOrder on that layer, with later hits winning ties.
 			for(int i = 0 ; i < sortingLayersIDs.Length ; i++)
 			{
-				if(System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]) >= minSortingLayerOrder)
-					minSortingLayerOrder = System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]);
+				if(System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]) >= frontmostSortingLayerOrder)
+					frontmostSortingLayerOrder = System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]);
 			}
 			
 			for(int i = 0 ; i < sortingOrders.Length ; i++)
 			{
-				if(sortingOrders[i] >= mostFrontmostSortingOrder && System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]) == minSortingLayerOrder)
+				if(sortingOrders[i] >= mostFrontmostSortingOrder && System.Array.IndexOf(sortingLayersOrder, sortingLayersIDs[i]) == frontmostSortingLayerOrder)
 				{
 					mostFrontmostSortingOrder = sortingOrders[i];
 					mostFrontmostHitIndex = i;

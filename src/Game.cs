@@ -150,11 +150,11 @@ public class Game : Singleton<Game> {
 	/// </summary>
 	private bool CheckColor(int row, int col) 
 	{
-		return CheckColor2(row, col, -1, 0) || 
-			CheckColor2(row, col, 0, -1);
+		return CheckColorRun(row, col, -1, 0) || 
+			CheckColorRun(row, col, 0, -1);
 	}
 	
-	private bool CheckColor2(int row, int col, int dx, int dy) 
+	private bool CheckColorRun(int row, int col, int dx, int dy) 
 	{
 		var chipColor = ChipColor(row, col);
 		
@@ -618,7 +618,7 @@ public class Game : Singleton<Game> {
 		SwipeToRow   = SwipeToCol = SwipeFromRow = SwipeFromCol = -1;
 		// Stays true only while nothing is deleted; a true value means the cascade is over and
 		// input comes back.
-		bool anyMatches = true;
+		bool noMatches = true;
 		
 		for (int row = 0; row < RowCount; row++) {
 			for (int col = 0; col < ColCount; col++) {
@@ -630,7 +630,7 @@ public class Game : Singleton<Game> {
 					ChipActions[row, col] = ChipAction.Replace;
 				}
 				else if ((_matchesBoard[row, col] & MatchState.Delete) == MatchState.Delete) {
-					anyMatches = false;
+					noMatches = false;
 
 					ChipsBoard[row, col] = Chip.Empty;
 					ChipActions[row, col] = ChipAction.Delete;
@@ -638,7 +638,7 @@ public class Game : Singleton<Game> {
 			}
 		}
 
-		if (anyMatches) {
+		if (noMatches) {
 			UserInteractive = true;
 		} else {			
 			AfterAnimation = FallDownChips;

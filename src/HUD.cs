@@ -190,15 +190,15 @@ public class HUD : Singleton<HUD>
 	/// </summary>
 	void OnStartGameStateHUD(GameStatesManager.States state)
 	{
-		StartCoroutine (OnStartGameStateHUD2(state));
+		StartCoroutine (SubstituteItemsForState(state));
 	}
 
 	private bool isSubstituting = false;
 
 	// и уничтожить/создать новые элементы (с разными задержками)
-	IEnumerator OnStartGameStateHUD2(GameStatesManager.States state)
+	IEnumerator SubstituteItemsForState(GameStatesManager.States state)
 	{
-		// Polls every 0.1 s until SubstituteItems2 clears the flag, so a finish and a start that
+		// Polls every 0.1 s until SubstituteFadedItems clears the flag, so a finish and a start that
 		// come together do not mix item lists.
 		while (isSubstituting)
 		{
@@ -369,7 +369,7 @@ public class HUD : Singleton<HUD>
 			elements.SetActive(true);
 		}
 
-		// Must exist before any state callback reaches OnFinishGameStateHUD or SubstituteItems2.
+		// Must exist before any state callback reaches OnFinishGameStateHUD or SubstituteFadedItems.
 		_items = new List<GameObject>();
 		transform.ChildWithName ("hint button").GetComponent<ButtonController> ().OnClick = (sender) => {if (OnHintClicked != null) OnHintClicked();}; // вызов подсказки
 		transform.ChildWithName ("pause button").GetComponent<ButtonController> ().OnClick = (sender) => {if (OnPauseClicked != null) OnPauseClicked();}; // вызов паузы
@@ -410,7 +410,7 @@ public class HUD : Singleton<HUD>
 
 	public GameObject CreateInterfaceItem(InterfaceItems interfaceItemType, int counter)
 	{
-		// Starts at Alpha 0 so the item stays invisible until SubstituteItems2 fades it in.
+		// Starts at Alpha 0 so the item stays invisible until SubstituteFadedItems fades it in.
 		GameObject item = (GameObject)GameObject.Instantiate(Resources.Load ("HUD/Prefabs/InterfaceItem"));
         item.GetComponent<SpriteController>().Alpha = 0;
 		item.name = interfaceItemNames[interfaceItemType]; // согласно требованию художника
@@ -438,8 +438,8 @@ public class HUD : Singleton<HUD>
 	{
 		if (OnClicked != null)
 		{
-			GameObject gameObject = item.transform.parent.gameObject;
-			InterfaceItemController ctrl = gameObject.GetComponent<InterfaceItemController>();
+			GameObject interfaceItem = item.transform.parent.gameObject;
+			InterfaceItemController ctrl = interfaceItem.GetComponent<InterfaceItemController>();
             OnClicked(ctrl.interfaceItemType, ctrl.Counter);
 		}
 	}
@@ -461,7 +461,7 @@ public class HUD : Singleton<HUD>
 		
 		if (oldItems.Length == 0)
 		{
-			SubstituteItems2(oldItems, newItems);
+			SubstituteFadedItems(oldItems, newItems);
 		}
 		else
 		{
@@ -480,7 +480,7 @@ public class HUD : Singleton<HUD>
 					
 					if (oldItemsCounter == oldItems.Length)
 					{
-						SubstituteItems2(oldItems, newItems);
+						SubstituteFadedItems(oldItems, newItems);
 					}
 				}));
 			}
@@ -488,7 +488,7 @@ public class HUD : Singleton<HUD>
 		
 	}
 
-	private void SubstituteItems2(GameObject[] oldItems, GameObject[] newItems)
+	private void SubstituteFadedItems(GameObject[] oldItems, GameObject[] newItems)
 	{
 
 		// New items stack from the first old item's position, otherwise from the fixed top-right

@@ -21,7 +21,7 @@ public class HoPathController : MonoBehaviour {
 	bool isStartDataSetted = false;
 	Vector3 startPosition;
 	float startAngle;
-	void MyFunction()
+	void FollowTween()
 	{
 		
 		
@@ -71,7 +71,7 @@ public class HoPathController : MonoBehaviour {
 		           Prop("position", GetComponent<HOPath>().MakePlugVector3Path().OrientToPath()).
 		           Loops(-1,LoopType.Yoyo).
 		           Ease(EaseType.Linear).
-		           OnUpdate(MyFunction).
+		           OnUpdate(FollowTween).
 		           OnStepComplete(Completed));
 	}
 	

@@ -14,8 +14,8 @@ public class Snake : MiniGame {
 	private static float left = 1.721794f;
 	private static float top = 6.554598f;
 	
-	private static int width2 = 14;
-	private static int height2 = 14;
+	private static int width = 14;
+	private static int height = 14;
 	
 	private static int snakeLength = 17;
 
@@ -149,8 +149,8 @@ public class Snake : MiniGame {
 	private void PutNextPearl() {
 		// Retries random cells until one is not under a visible segment.
 		for(;;) {
-			int x = (int)(Random.value * width2);
-			int y = (int)(Random.value * height2);
+			int x = (int)(Random.value * width);
+			int y = (int)(Random.value * height);
 			
 			bool get = true;
 			// This loop also shows every segment below counter, which is where a newly grown
@@ -201,7 +201,7 @@ public class Snake : MiniGame {
 			case States.ToRight: {
 				x += pearlRadius;
 				// Right wall: left + 13 * 0.37, about 6.53.
-				if(x > left + (width2 - 1) * pearlRadius) {
+				if(x > left + (width - 1) * pearlRadius) {
 					Loss();
 					return;
 				}
@@ -217,7 +217,7 @@ public class Snake : MiniGame {
 				
 			case States.ToBottom: {
 				y -= pearlRadius;
-				if(y < top - (height2 - 1) * pearlRadius) {
+				if(y < top - (height - 1) * pearlRadius) {
 					Loss();
 					return;
 				}

@@ -63,17 +63,17 @@ public class StageButtonHandlers6 : ButtonHandlers
 		}
 		// Every figure and the dog start animating when the scene opens; MusicGame's OnClose later
 		// sets all the instrument figures back to inactive.
-		Transform transform = GameObject.Find("_Stage").transform;
-		transform.ChildWithName("manikin with bell").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("manikin with contrabass").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("manikin with drum").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("manikin with piano").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("manikin with violin").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("manikin with violin 2").GetComponent<Animator>().SetBool("active", true);
-		transform.ChildWithName("sobachka").GetComponent<Animator>().SetBool("active", true);
-		GameObject gameObject = GameObject.Find("okno-otkrytoe");
-		Singleton<SceneManager>.Instance.AddHintedCache1(gameObject);
-		gameObject.GetComponent<ButtonController>().OnClick = delegate(GameObject sender)
+		Transform stage = GameObject.Find("_Stage").transform;
+		stage.ChildWithName("manikin with bell").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("manikin with contrabass").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("manikin with drum").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("manikin with piano").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("manikin with violin").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("manikin with violin 2").GetComponent<Animator>().SetBool("active", true);
+		stage.ChildWithName("sobachka").GetComponent<Animator>().SetBool("active", true);
+		GameObject openWindow = GameObject.Find("okno-otkrytoe");
+		Singleton<SceneManager>.Instance.AddHintedCache1(openWindow);
+		openWindow.GetComponent<ButtonController>().OnClick = delegate(GameObject sender)
 		{
 			Singleton<SceneManager>.Instance.ShowMiniGame(Singleton<SceneManager>.Instance.cache1);
 		};
