@@ -26,9 +26,9 @@ public class Cell : MonoBehaviour
 
 	public void SetupForCell(Game.Cell cell)
 	{
-		foreach(Game.Cell CellType in this._layers.Keys)
+		foreach(Game.Cell cellType in this._layers.Keys)
 		{
-			this._layers[CellType].SetActive(((CellType & cell) != 0));
+			this._layers[cellType].SetActive(((cellType & cell) != 0));
 		}
 	}
 

@@ -65,10 +65,10 @@ public class Stage5ButtonHandlers : ButtonHandlers
         gazeta.GetComponent<ClickController>().OnClick = ((GameObject sender, Vector2 point) => {
             Singleton<SceneManager>.Instance.ShowMiniGame(Singleton<SceneManager>.Instance.cache1);
         });
-        GameObject cerv = GameObject.Find("resepshen-rakushka");
+        GameObject receptionShell = GameObject.Find("resepshen-rakushka");
         // Only the hint is registered here; the shell's click handler is attached by Worm once the
         // flower has opened.
-        Singleton<SceneManager>.Instance.AddHintedCache2(cerv);
+        Singleton<SceneManager>.Instance.AddHintedCache2(receptionShell);
         // Reloading the scene in this state resumes the cutscene rather than leaving the player
         // stuck before it.
         if (Singleton<GameStatesManager>.Instance.currentState == GameStatesManager.States.Stage5_FinalCutScene)
